@@ -349,6 +349,7 @@ namespace Ixvirex.Networking
 			
 			mRCKey.Length = 0;
 			mProxyKey.Length = 0;
+			mCountry.Length = 0;
 			
 			mSocketSendSerial = 0;
 			mReconnetSeq = 0;
@@ -360,7 +361,7 @@ namespace Ixvirex.Networking
 		
 		private void RequestServerList(string url, IHttpWebRequestCallback callback)
 		{
-			HttpWebRequest request = new HttpWebRequest(new Uri(url));
+			HttpWebRequest request = (HttpWebRequest) WebRequest.Create(new Uri(url));
 			request.Method = "GET";
 			request.AllowAutoRedirect = true;
 			request.Timeout = -1;
@@ -383,8 +384,8 @@ namespace Ixvirex.Networking
 				TcpClient client = new TcpClient();
 				client.LingerState = new LingerOption(true, 0);
 				client.NoDelay = true;
-				client.SendTimeout = -1;
-				client.ReceiveTimeout = -1;
+				client.SendTimeout = 0;
+				client.ReceiveTimeout = 0;
 				mSocket = new GSSocket(client);
 				mSocket.Connect(param.Host, param.Port, mSocketCallback, 1500);
 			}
@@ -398,8 +399,8 @@ namespace Ixvirex.Networking
 				TcpClient client = new TcpClient();
 				client.LingerState = new LingerOption(true, 0);
 				client.NoDelay = true;
-				client.SendTimeout = -1;
-				client.ReceiveTimeout = -1;
+				client.SendTimeout = 0;
+				client.ReceiveTimeout = 0;
 				mSocket = new GSSocket(client);
 				mSocket.Connect(mServerEndPoint.Address.ToString(), mServerEndPoint.Port, mSocketCallback, 1500);
 				

@@ -1,0 +1,10 @@
+namespace Ixvirex.Networking
+{
+	public enum DisconnectReason
+	{
+		Broken,
+		Reconnect,
+		ServerList,
+		Unknow
+	}
+}

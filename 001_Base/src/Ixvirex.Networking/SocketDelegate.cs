@@ -1,0 +1,4 @@
+namespace Ixvirex.Networking
+{
+	public delegate void SocketDelegate(SocketCommand cmd);
+}
