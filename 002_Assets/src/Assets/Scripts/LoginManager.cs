@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using Facebook;
-using Facebook.MiniJSON;
 using JsonFx.Json;
 
 public class LoginManager : MonoBehaviour

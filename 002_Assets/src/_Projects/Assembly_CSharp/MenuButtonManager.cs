@@ -67,7 +67,7 @@ public class MenuButtonManager: MonoBehaviour {
     /// <param name="_msg"></param>
     /// <param name="_ConfirmCallback"></param>
     /// <param name="_CancelCallback"></param>
-    public void OpenDialogGUI(CommandDialogManager.DialogType _type, string _msg, System.Action _ConfirmCallback, System.Action _CancelCallback)
+    public void OpenDialogGUI(CommandDialogManager.DialogType _type, string _msg, System.Action _ConfirmCallback, System.Action _CancelCallback = null)
     {
         if (lastDialog == null)
         {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using DaikonForge.Tween;
 using System.Collections.Generic;
-using GamePlay;
 
 public class AnimationManager : MonoBehaviour {
 

@@ -1,0 +1,4 @@
+public interface IMenuButton
+{
+	void AndroidEscapeBack();
+}

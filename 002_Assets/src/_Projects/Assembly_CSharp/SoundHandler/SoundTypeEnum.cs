@@ -1,0 +1,6 @@
+public enum SoundTypeEnum
+{
+	Music,
+	Effect,
+	Voice
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public static partial class Program
+{
+	static void LobbyScene()
+	{
+		new GameObject("LobbyScene");
+	}
+}

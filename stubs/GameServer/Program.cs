@@ -1,0 +1,56 @@
+// Stand-in for the company's game server: the command line (dotnet run --project stubs/GameServer -- PORT [options]).
+using System;
+using System.Threading;
+
+namespace GameServerStandIn
+{
+	public static class Program
+	{
+		const string USAGE = "usage: GameServer PORT [--refuse STATE] [--chips N] [--daily-bonus N] [--ad-bonus COUNT] [--ad-chips N]"
+			+ " [--scratch-cards N] [--max-pot N] [--key PROXYKEY] [--no-bigbanner] [--no-banner] [--no-loading-ad]";
+
+		public static int Main(string[] args)
+		{
+			GameServer server = new GameServer();
+			int port;
+			if (args.Length < 1 || !int.TryParse(args[0], out port))
+			{
+				Console.Error.WriteLine(USAGE);
+				return 2;
+			}
+			try
+			{
+				for (int i = 1; i < args.Length; i++)
+				{
+					switch (args[i])
+					{
+						case "--refuse": server.RefuseState = args[++i]; break;
+						case "--chips": server.StartChips = int.Parse(args[++i]); break;
+						case "--daily-bonus": server.DailyBonus = int.Parse(args[++i]); break;
+						case "--ad-bonus": server.AdBonusCount = int.Parse(args[++i]); break;
+						case "--ad-chips": server.AdBonusChips = int.Parse(args[++i]); break;
+						case "--scratch-cards": server.StartScratchCards = int.Parse(args[++i]); break;
+						case "--max-pot": server.MaxPot = int.Parse(args[++i]); break;
+						case "--key": server.ProxyKey = args[++i]; break;
+						case "--no-bigbanner": server.BigBanner = false; break;
+						case "--no-banner": server.LobbyBanner = false; break;
+						case "--no-loading-ad": server.LoadingAd = false; break;
+						default: throw new ArgumentException(args[i]);
+					}
+				}
+			}
+			catch (Exception e)
+			{
+				Console.Error.WriteLine("bad option " + e.Message + "\n" + USAGE);
+				return 2;
+			}
+
+			server.Start(port);
+			ManualResetEvent quit = new ManualResetEvent(false);
+			Console.CancelKeyPress += (s, e) => { e.Cancel = true; quit.Set(); };
+			quit.WaitOne();
+			server.Stop();
+			return 0;
+		}
+	}
+}

@@ -1,0 +1,98 @@
+// Stand-in for dfGUI's input and rendering: the player's console commands `click`, `type` and `show` on the controls.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class dfConsole
+{
+	static bool sRegistered;
+
+	/// <summary>Adds the commands to the player's console; the first control's Awake calls it too.</summary>
+	public static void Register()
+	{
+		if (sRegistered) return;
+		sRegistered = true;
+		StandInPlayer.AddCommand("click NAME", Click);
+		StandInPlayer.AddCommand("type NAME TEXT", Type);
+		StandInPlayer.AddCommand("show", rest => Show());
+	}
+
+	static void Click(string name)
+	{
+		dfControl c = Find<dfControl>(name.Trim());
+		if (c == null) return;
+		Vector2 centre = c.AbsolutePosition() + c.Size / 2;
+		Vector2 screen = c.GetManager().GuiToScreen(centre);
+		StandInPlayer.SetMouse(new Vector3(screen.x, screen.y, 0));
+		c.Press(centre);
+	}
+
+	static void Type(string rest)
+	{
+		rest = rest.Trim();
+		int sp = rest.IndexOf(' ');
+		dfTextbox box = Find<dfTextbox>(sp < 0 ? rest : rest.Substring(0, sp));
+		if (box != null) box.Text = sp < 0 ? "" : rest.Substring(sp + 1);
+	}
+
+	static void Show()
+	{
+		List<dfControl> shown = Live().FindAll(c => c.IsShown());
+		shown.Sort((a, b) => Compare(Order(a), Order(b)));
+		foreach (dfControl c in shown)
+		{
+			string d = c.Describe();
+			Console.WriteLine(Path(c) + (d.Length > 0 ? "  " + d : "") + (c.IsClickable() ? "" : "  (disabled)"));
+		}
+	}
+
+	/// <summary>The clickable control whose path ends with name (whole names); the last created if several.</summary>
+	static T Find<T>(string name) where T : dfControl
+	{
+		T found = null;
+		bool any = false;
+		foreach (dfControl c in Live())
+		{
+			string path = Path(c);
+			if (path != name && !path.EndsWith("/" + name)) continue;
+			any = true;
+			if (c is T && c.IsClickable() && (found == null || c.mSerial > found.mSerial)) found = (T)c;
+		}
+		if (found == null)
+			Console.WriteLine(any ? "no visible, enabled " + typeof(T).Name + " named " + name : "no control named " + name);
+		return found;
+	}
+
+	static List<dfControl> Live()
+	{
+		dfControl.sAll.RemoveAll(c => !c);
+		return new List<dfControl>(dfControl.sAll);
+	}
+
+	static string Path(dfControl c)
+	{
+		string path = c.name;
+		for (Transform t = c.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
+		return path;
+	}
+
+	// Tree order: the root's creation order, then the child index at each level.
+	static List<int> Order(dfControl c)
+	{
+		var order = new List<int>();
+		Transform t = c.transform;
+		for (; t.parent != null; t = t.parent)
+			for (int i = 0; i < t.parent.childCount; i++)
+				if (t.parent.GetChild(i) == t) order.Insert(0, i);
+		dfControl root = t.GetComponent<dfControl>();
+		order.Insert(0, root != null ? root.mSerial : 0);
+		return order;
+	}
+
+	static int Compare(List<int> a, List<int> b)
+	{
+		for (int i = 0; i < a.Count && i < b.Count; i++)
+			if (a[i] != b[i]) return a[i].CompareTo(b[i]);
+		return a.Count.CompareTo(b.Count);
+	}
+}
