@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Concurrent;
+using System.Linq;
 using System.Diagnostics;
 using System.IO;
 using GameServerStandIn;
@@ -85,6 +87,106 @@ public class LoginTests
 
 			game.Start();
 			Assert.Contains("GuestID  \"ID:" + user.Id + "\"", game.Show());
+		}
+	}
+
+	[Fact]
+	public void FacebookLoginSendsTheTokenAndLaterTheOldSessionKey()
+	{
+		using (Game game = new Game())
+		{
+			int from = Game.Server.Received().Count;
+			game.Do("click FBLogin");
+			game.Until(() => Application.loadedLevelName == "LobbyScene");
+			string first = Game.Server.WaitFor("fb_connect", 5000, from);
+			Assert.Equal("[\"" + BaseCamp.Instance.FB_AccessToken + "\",\"Android\",null]", first.Substring("fb_connect ".Length));
+			string user = BaseCamp.Instance.UserID;
+
+			game.Start();
+			from = Game.Server.Received().Count;
+			game.Do("click FBLogin");
+			game.Until(() => Application.loadedLevelName == "LobbyScene");
+			Assert.EndsWith("\"" + PlayerPrefs.GetString("FBOldSessionKey") + "\"]", Game.Server.WaitFor("fb_connect", 5000, from));
+			Assert.Equal(user, BaseCamp.Instance.UserID);
+		}
+	}
+
+	[Fact]
+	public void ARefusedLoginAsksForTheNewVersionOrFails()
+	{
+		using (Game game = new Game())
+		{
+			Game.Server.RefuseState = "2";
+			game.Do("click GuestLogin");
+			game.UntilShown("New version could be update!!");
+			string after = game.Do("click m_Confirm", "wait 0.5");
+			Assert.Contains("OpenURL https://play.google.com/store/apps/details?id=" + Platform.AppBundleID, after);
+			Assert.Equal(1, after.Split("OpenURL").Length - 1);
+			game.UntilShown("GuestLogin");
+
+			Game.Server.RefuseState = "0";
+			game.Do("click GuestLogin");
+			game.UntilShown("Sorry! Login Fail");
+			game.Do("click m_Confirm");
+			game.UntilShown("GuestLogin");
+			Assert.Equal("Login", Application.loadedLevelName);
+		}
+	}
+
+	[Fact]
+	public void WithNoServerTheConnectionBreaksAndANewLoginWorks()
+	{
+		using (Game game = new Game())
+		{
+			int port = Game.Server.Port;
+			Game.Server.Stop();
+			try
+			{
+				game.Do("click GuestLogin");
+				game.UntilShown("Oops!! Connection Broken.");
+				game.Do("click m_Confirm");
+				game.UntilShown("GuestLogin");
+			}
+			finally
+			{
+				Game.Server.Start(port);
+			}
+			game.GuestLogin();
+		}
+	}
+
+	[Fact]
+	public void TheDebugServerGivesTheServerList()
+	{
+		using (Game game = new Game())
+		{
+			ConcurrentQueue<string> log = new ConcurrentQueue<string>();
+			Game.Server.Log = log.Enqueue;
+			try
+			{
+				game.Do("click TopHidden", "click TopHidden", "click BottomHidden", "click BottomHidden", "wait 0.2", "click tester2", "click LocationList/i");
+				game.GuestLogin();
+			}
+			finally
+			{
+				Game.Server.Log = line => { };
+			}
+			Assert.Contains(log, line => line.Contains("http://tester2.i.servers.example/big/mj.php"));
+		}
+	}
+
+	[Fact]
+	public void ADroppedClientReconnectsAndCommandsFlowAgain()
+	{
+		using (Game game = new Game())
+		{
+			game.GuestLogin();
+			int from = Game.Server.Received().Count;
+			Game.Server.DropClients();
+			game.Until(() => Game.Server.Received().Skip(from).Any(l => l.StartsWith("!RCi ")));
+			game.Until(() => NetworkManager.Instance.ConnectionStatus == ConnectionState.Connected);
+			Game.Server.Send("money_status", "[\"12345\"]");
+			game.Until(() => BaseCamp.Instance.GameChips == 12345);
 		}
 	}
 }

@@ -56,7 +56,7 @@ public class SingleBtnDialog : MenuButtonBase
 
 		m_Confirm.MouseDown += (c, e) => 
 		{
-			if( confirm != null )
+			if( confirm != null && type != CommandDialogManager.DialogType.OneBtn )
 				confirm();
 			MenuButtonManager.Instance.ExecuteBackQueue();
 		};
