@@ -76,7 +76,7 @@ public static class dfConsole
 		return path;
 	}
 
-	// Tree order: the root's creation order, then the child index at each level.
+	// Tree order: the creation order of the root's first control, then the child index at each level.
 	static List<int> Order(dfControl c)
 	{
 		var order = new List<int>();
@@ -84,7 +84,7 @@ public static class dfConsole
 		for (; t.parent != null; t = t.parent)
 			for (int i = 0; i < t.parent.childCount; i++)
 				if (t.parent.GetChild(i) == t) order.Insert(0, i);
-		dfControl root = t.GetComponent<dfControl>();
+		dfControl root = t.GetComponentInChildren<dfControl>();
 		order.Insert(0, root != null ? root.mSerial : 0);
 		return order;
 	}
