@@ -5,11 +5,14 @@ using System.Linq;
 
 namespace GameServerStandIn
 {
-	public class User
+	public partial class User
 	{
 		public string Id, Nickname, Title = "Beginner", SessionKey, FbSession;
+		public string Photo;	// an uploaded photo's URL; null: the default avatar
 		public int Chips, Level = 1, Exp, CurrentExp, NextExp = 100, Avatar, AdCount, ScratchCards;
-		public bool DailyBonusTaken;
+		public bool DailyBonusTaken, FanPageLiked, AllowNotification = true;
+		public string InvitedBy;	// the invite code this user entered
+		public int[] Wins = new int[6];	// prizes claimed, in the order of PRIZES
 	}
 
 	public partial class GameServer
@@ -24,6 +27,11 @@ namespace GameServerStandIn
 		public bool BigBanner = true;
 		public bool LobbyBanner = true;
 		public bool LoadingAd = true;
+		public string BigBannerType = "0";	// 1 get chips, 3 play now, 5 settings, 7 a link
+		public string NoticeType;	// a notice sent on entering the lobby: 0 close, 1 get chips, 3 play now, 5 settings; null: none
+		public int InviteBonus = 2000;
+		public int FanPageBonus = 1000;
+		public int StartWins;	// Early Five wins a new user has, for the ranks
 
 		private readonly List<User> mUsers = new List<User>();
 		private readonly Dictionary<string, User> mByDevice = new Dictionary<string, User>();
@@ -58,7 +66,23 @@ namespace GameServerStandIn
 			mHandlers["checkADBonus"] = OnCheckADBonus;
 			mHandlers["getADBonus"] = OnGetADBonus;
 			mHandlers["money_status"] = OnMoneyStatus;
+			mHandlers["set_user_data"] = OnSetUserData;
+			mHandlers["allow_notification"] = OnAllowNotification;
+			mHandlers["invite_me"] = OnInviteMe;
+			mHandlers["invite_enter"] = OnInviteEnter;
+			mHandlers["getFBLikeBonus"] = OnFBLikeBonus;
+			mHandlers["getLotteryRank"] = OnLotteryRank;
 			mHandlers["scratchCardNum"] = OnScratchCardNum;
+			mHandlers["scratchCardStatus"] = OnScratchCardStatus;
+			mHandlers["getScratchCard"] = OnGetScratchCard;
+			mHandlers["scratchedCard"] = OnScratchedCard;
+			RegisterRoundCommands();
+		}
+
+		// a user that logged in from another device, e.g. a friend whose invite code is entered
+		public User AddUser(string prefix)
+		{
+			lock (mLock) return NewUser(prefix);
 		}
 
 		private User NewUser(string prefix)
@@ -70,6 +94,7 @@ namespace GameServerStandIn
 			u.Avatar = int.Parse(u.Id) % 8 + 1;
 			u.AdCount = AdBonusCount;
 			u.ScratchCards = StartScratchCards;
+			u.Wins[0] = StartWins;
 			mUsers.Add(u);
 			Log("new user " + u.Id + " " + u.Nickname);
 			return u;
@@ -84,7 +109,7 @@ namespace GameServerStandIn
 
 		private string PhotoUrl(User u)
 		{
-			return "http://" + Host + ":" + Port + "/default_pic/x-" + u.Avatar + ".png";
+			return u.Photo ?? "http://" + Host + ":" + Port + "/default_pic/x-" + u.Avatar + ".png";
 		}
 
 		private bool Refused(Session s, string key)
@@ -162,7 +187,7 @@ namespace GameServerStandIn
 			st[12] = u.CurrentExp;
 			st[13] = u.NextExp;
 			st[21] = new object[] { MaxPot };
-			st[27] = new Dictionary<string, object> { { "virgin", new Dictionary<string, object> { { "tambola_tickets", "0" } } } };
+			st[27] = new Dictionary<string, object> { { "virgin", new Dictionary<string, object> { { "tambola_tickets", FirstTickets(u) } } } };
 			Reply(s, "session_status", Arr(st));
 		}
 
@@ -175,17 +200,22 @@ namespace GameServerStandIn
 		private void OnBigBanner(Session s, string[] a)
 		{
 			if (BigBanner)
-				Reply(s, "lobby_bigbanner", Arr("1", "http://" + Host + ":" + Port + "/banner/big.png", "0", "", "Welcome to Bollywood Tambola!"));
+				Reply(s, "lobby_bigbanner", Arr("1", "http://" + Host + ":" + Port + "/banner/big.png", BigBannerType, "http://" + Host + ":" + Port + "/promo", "Welcome to Bollywood Tambola!"));
 		}
 
+		// [[imageURL, linkURL], ...]
 		private void OnLobbyBanner(Session s, string[] a)
 		{
-			Reply(s, "lobby_banner", LobbyBanner ? Arr(new object[] { new object[] { "http://" + Host + ":" + Port + "/banner/inapp1.png", "http://" + Host + ":" + Port + "/" } }) : "[]");
+			string url = "http://" + Host + ":" + Port;
+			Reply(s, "lobby_banner", LobbyBanner ? Arr(new object[] { new object[] { url + "/banner/inapp1.png", url + "/offer1" }, new object[] { url + "/banner/inapp2.png", url + "/offer2" } }) : "[]");
 		}
 
+		// the lobby's first question; the notice, if any, comes after it as [id, title, text, type, "", button]
 		private void OnCheckLoginBonus(Session s, string[] a)
 		{
-			if (s.User != null) Reply(s, "checkLoginBonus", Arr(s.User.DailyBonusTaken ? "0" : "1"));
+			if (s.User == null) return;
+			Reply(s, "checkLoginBonus", Arr(s.User.DailyBonusTaken ? "0" : "1"));
+			if (NoticeType != null) Reply(s, "notify", Arr("1", "Notice", "Bonus chips are waiting for you!", NoticeType, "", "OK"));
 		}
 
 		private void OnGetLoginBonus(Session s, string[] a)
@@ -220,9 +250,72 @@ namespace GameServerStandIn
 			if (s.User != null) Reply(s, "money_status", Arr(s.User.Chips));
 		}
 
-		private void OnScratchCardNum(Session s, string[] a)
+		// [null, null, nickname, null, ...]: the fields given are changed
+		private void OnSetUserData(Session s, string[] a)
 		{
-			if (s.User != null) Reply(s, "scratchCardNum", Arr(s.User.ScratchCards));
+			if (s.User == null) return;
+			if (Arg(a, 2) != null) s.User.Nickname = Arg(a, 2);
+			Reply(s, "set_user_data", Arr("1"));
+		}
+
+		// ["1"] allow, ["0"] not; answered with the raw [1] or [0] the client compares
+		private void OnAllowNotification(Session s, string[] a)
+		{
+			if (s.User == null) return;
+			s.User.AllowNotification = Arg(a, 0) == "1";
+			Reply(s, "allow_notification", s.User.AllowNotification ? "[1]" : "[0]");
+		}
+
+		private static string InviteCode(User u)
+		{
+			return "T" + u.Id;
+		}
+
+		// [my invite code, "1" while the user may still enter a friend's code]
+		private void OnInviteMe(Session s, string[] a)
+		{
+			if (s.User != null) Reply(s, "invite_me", Arr(InviteCode(s.User), s.User.InvitedBy == null ? "1" : "0"));
+		}
+
+		// [code]: another user's code, once, credits InviteBonus; [1] or [0]
+		private void OnInviteEnter(Session s, string[] a)
+		{
+			User u = s.User;
+			if (u == null) return;
+			string code = (Arg(a, 0) ?? "").Trim().ToUpperInvariant();
+			bool ok = u.InvitedBy == null && code != InviteCode(u) && mUsers.Any(x => InviteCode(x) == code);
+			if (ok)
+			{
+				u.InvitedBy = code;
+				u.Chips += InviteBonus;
+			}
+			Reply(s, "invite_enter", ok ? "[1]" : "[0]");
+		}
+
+		// liking the fan page pays FanPageBonus once: [chips credited]
+		private void OnFBLikeBonus(Session s, string[] a)
+		{
+			User u = s.User;
+			if (u == null) return;
+			int bonus = u.FanPageLiked ? 0 : FanPageBonus;
+			u.FanPageLiked = true;
+			u.Chips += bonus;
+			Reply(s, "getFBLikeBonus", Arr(bonus));
+		}
+
+		// each prize's winners, most wins first: {"EarlyFive": [[id, name, times, photoURL], ...], ...}; [] when nobody won yet
+		private void OnLotteryRank(Session s, string[] a)
+		{
+			if (!mUsers.Any(u => u.Wins.Any(w => w > 0)))
+			{
+				Reply(s, "getLotteryRank", "[]");
+				return;
+			}
+			Dictionary<string, object> rank = new Dictionary<string, object>();
+			for (int i = 0; i < PRIZES.Length; i++)
+				rank[PRIZES[i]] = Strings(mUsers.Where(u => u.Wins[i] > 0).OrderByDescending(u => u.Wins[i]).Take(20)
+					.Select(u => (object) new object[] { u.Id, u.Nickname, u.Wins[i], PhotoUrl(u) }).ToArray());
+			Reply(s, "getLotteryRank", System.Text.Json.JsonSerializer.Serialize(rank, JSON));
 		}
 	}
 }

@@ -7,7 +7,9 @@ namespace GameServerStandIn
 	public static class Program
 	{
 		const string USAGE = "usage: GameServer PORT [--refuse STATE] [--chips N] [--daily-bonus N] [--ad-bonus COUNT] [--ad-chips N]"
-			+ " [--scratch-cards N] [--max-pot N] [--key PROXYKEY] [--no-bigbanner] [--no-banner] [--no-loading-ad]";
+			+ " [--scratch-cards N] [--max-pot N] [--key PROXYKEY] [--no-bigbanner] [--no-banner] [--no-loading-ad]"
+			+ " [--wait-seconds S] [--ball-seconds S] [--first-game-tickets N]"
+			+ " [--bigbanner-type T] [--notify TYPE] [--wins N]";
 
 		public static int Main(string[] args)
 		{
@@ -35,6 +37,12 @@ namespace GameServerStandIn
 						case "--no-bigbanner": server.BigBanner = false; break;
 						case "--no-banner": server.LobbyBanner = false; break;
 						case "--no-loading-ad": server.LoadingAd = false; break;
+						case "--wait-seconds": server.WaitSeconds = double.Parse(args[++i], System.Globalization.CultureInfo.InvariantCulture); break;
+						case "--ball-seconds": server.BallSeconds = double.Parse(args[++i], System.Globalization.CultureInfo.InvariantCulture); break;
+						case "--first-game-tickets": server.FirstGameTickets = int.Parse(args[++i]); break;
+						case "--bigbanner-type": server.BigBannerType = args[++i]; break;
+						case "--notify": server.NoticeType = args[++i]; break;
+						case "--wins": server.StartWins = int.Parse(args[++i]); break;
 						default: throw new ArgumentException(args[i]);
 					}
 				}

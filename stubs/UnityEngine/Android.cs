@@ -1,5 +1,7 @@
 // Stand-in for the phone's Java layer (AndroidJavaObject/Class/Runnable): each call is logged; results are blank.
+// The photo picker, started with an intent that names a callback, answers "cancelled": this phone has no photos.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 
@@ -10,6 +12,7 @@ namespace UnityEngine
 	public class AndroidJavaObject : IDisposable
 	{
 		protected string mClass;
+		readonly Dictionary<string, object> mExtras = new Dictionary<string, object>();
 
 		internal AndroidJavaObject() { }
 		public AndroidJavaObject(string className, params object[] args)
@@ -47,10 +50,20 @@ namespace UnityEngine
 		{
 			Log(mClass + "." + methodName, args);
 			if (methodName == "runOnUiThread" && args.Length > 0 && args[0] is AndroidJavaRunnable) ((AndroidJavaRunnable)args[0])();
+			if (methodName == "startActivity" && args.Length > 0 && args[0] is AndroidJavaObject) ((AndroidJavaObject)args[0]).AnswerPicker();
+		}
+
+		void AnswerPicker()
+		{
+			object target, method;
+			if (!mExtras.TryGetValue("com.ixvirex.unity.photoupload.callback.object", out target) || !mExtras.TryGetValue("com.ixvirex.unity.photoupload.callback.method", out method)) return;
+			GameObject go = GameObject.Find(target.ToString());
+			if (go != null) go.SendMessage(method.ToString(), "cancelled");
 		}
 		public T Call<T>(string methodName, params object[] args)
 		{
 			Log(mClass + "." + methodName, args);
+			if (methodName == "putExtra" && args.Length == 2) mExtras[args[0].ToString()] = args[1];
 			return Answer<T>(mClass, methodName);
 		}
 		public void CallStatic(string methodName, params object[] args) { Log(mClass + "." + methodName, args); }

@@ -62,6 +62,12 @@ namespace UnityEngine
 				if (c.GetType().Name == type && !c.mDestroyed) return c;
 			return null;
 		}
+		// calls the method of that name on each of its scripts that has one
+		public void SendMessage(string methodName, object value)
+		{
+			foreach (Component c in mComponents.ToArray())
+				if (c is MonoBehaviour && !c.mDestroyed) StandInPlayer.Send((MonoBehaviour)c, methodName, value);
+		}
 		public T[] GetComponents<T>()
 		{
 			var list = new List<T>();

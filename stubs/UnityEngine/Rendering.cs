@@ -1,5 +1,8 @@
-// Stand-in for Unity's camera, renderer, GL, audio and physics types: plain state that the scripts set and read back.
+// Stand-in for Unity's camera, renderer, GL, audio and physics types: plain state that the scripts set and read back
+// (GL draws into the active render texture).
 using System;
+using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -9,6 +12,15 @@ namespace UnityEngine
 		public Vector3 WorldToScreenPoint(Vector3 position) { return position; }
 		public Vector3 ScreenToWorldPoint(Vector3 position) { return position; }
 		public Ray ScreenPointToRay(Vector3 position) { return new Ray(position, Vector3.forward); }
+
+		// Renders nothing of the scene; the GL calls of its scripts' OnPostRender draw into its target texture.
+		internal void Render(Action postRender)
+		{
+			RenderTexture was = RenderTexture.active;
+			RenderTexture.active = targetTexture;
+			postRender();
+			RenderTexture.active = was;
+		}
 	}
 
 	public class Renderer : Component
@@ -37,18 +49,37 @@ namespace UnityEngine
 		public bool SetPass(int pass) { return true; }
 	}
 
+	// Draws into RenderTexture.active: a quad fills the rectangle its vertices span (coordinates 0..1, as after
+	// LoadOrtho) with the current colour; texture and material are not drawn.
 	public static class GL
 	{
 		public const int QUADS = 7;
+		static Color sColor = UnityEngine.Color.white;
+		static readonly List<Vector3> sVertices = new List<Vector3>();
 		public static void PushMatrix() { }
 		public static void PopMatrix() { }
 		public static void LoadOrtho() { }
-		public static void Begin(int mode) { }
-		public static void End() { }
-		public static void Color(Color c) { }
+		public static void Begin(int mode) { sVertices.Clear(); }
+		public static void Color(Color c) { sColor = c; }
 		public static void TexCoord2(float x, float y) { }
-		public static void Vertex3(float x, float y, float z) { }
-		public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor) { }
+		public static void Vertex3(float x, float y, float z) { sVertices.Add(new Vector3(x, y, z)); }
+		public static void End()
+		{
+			RenderTexture rt = RenderTexture.active;
+			for (int q = 0; rt != null && q + 3 < sVertices.Count; q += 4)
+			{
+				List<Vector3> quad = sVertices.GetRange(q, 4);
+				int x0 = Mathf.RoundToInt(quad.Min(v => v.x) * rt.width), x1 = Mathf.RoundToInt(quad.Max(v => v.x) * rt.width);
+				int y0 = Mathf.RoundToInt(quad.Min(v => v.y) * rt.height), y1 = Mathf.RoundToInt(quad.Max(v => v.y) * rt.height);
+				for (int y = Math.Max(y0, 0); y < Math.Min(y1, rt.height); y++)
+					for (int x = Math.Max(x0, 0); x < Math.Min(x1, rt.width); x++) rt.mPixels[y * rt.width + x] = sColor;
+			}
+			sVertices.Clear();
+		}
+		public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor)
+		{
+			if (clearColor && RenderTexture.active != null) Array.Fill(RenderTexture.active.mPixels, backgroundColor);
+		}
 	}
 
 	public sealed class AudioClip : Object

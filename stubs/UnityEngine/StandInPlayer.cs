@@ -141,7 +141,7 @@ namespace UnityEngine
 			sNextFrame = Math.Max(sNextFrame, Time.sClock.Elapsed.TotalSeconds - 0.1) + 1.0 / 30;
 		}
 
-		/// <summary>One frame: Start, FixedUpdate, Update, invokes, coroutines, LateUpdate, end of frame, destroys.</summary>
+		/// <summary>One frame: Start, FixedUpdate, Update, invokes, coroutines, Start of the scripts made meanwhile, LateUpdate, cameras (OnPostRender), end of frame, destroys.</summary>
 		public static void Frame()
 		{
 			Time.Advance();
@@ -157,18 +157,16 @@ namespace UnityEngine
 				op.isDone = true;
 			}
 			MonoBehaviour[] all = sBehaviours.ToArray();
-			foreach (MonoBehaviour mb in all)
-				if (!mb.mStarted && Live(mb))
-				{
-					mb.mStarted = true;
-					IEnumerator r = Send(mb, "Start") as IEnumerator;
-					if (r != null) StartRoutine(mb, r, "Start");
-				}
+			StartAll(all);
 			SendAll(all, "FixedUpdate");
 			SendAll(all, "Update");
 			RunInvokes();
 			StepRoutines(false);
+			StartAll(sBehaviours.ToArray());
 			SendAll(all, "LateUpdate");
+			foreach (MonoBehaviour mb in all)
+				if (mb.mStarted && Live(mb) && Method(mb.GetType(), "OnPostRender", 0) != null && mb.camera != null && mb.camera.enabled)
+					mb.camera.Render(() => Send(mb, "OnPostRender"));
 			StepRoutines(true);
 			foreach (var p in sDestroy.ToArray())
 				if (p.Value <= Time.time)
@@ -213,6 +211,17 @@ namespace UnityEngine
 
 		static bool Live(MonoBehaviour mb) { return !mb.mDestroyed && mb.mAwoken && mb.mEnabled && mb.gameObject.activeInHierarchy; }
 
+		static void StartAll(MonoBehaviour[] all)
+		{
+			foreach (MonoBehaviour mb in all)
+				if (!mb.mStarted && Live(mb))
+				{
+					mb.mStarted = true;
+					IEnumerator r = Send(mb, "Start") as IEnumerator;
+					if (r != null) StartRoutine(mb, r, "Start");
+				}
+		}
+
 		static void SendAll(MonoBehaviour[] all, string message)
 		{
 			foreach (MonoBehaviour mb in all)
@@ -231,7 +240,7 @@ namespace UnityEngine
 			return found;
 		}
 
-		static object Send(MonoBehaviour mb, string message, params object[] args)
+		internal static object Send(MonoBehaviour mb, string message, params object[] args)
 		{
 			MethodInfo m = Method(mb.GetType(), message, args.Length);
 			if (m == null) return null;

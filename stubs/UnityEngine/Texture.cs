@@ -49,7 +49,18 @@ namespace UnityEngine
 			return block;
 		}
 		public void Apply() { }
-		public void ReadPixels(Rect source, int destX, int destY) { }
+		// Copies the rectangle of RenderTexture.active to (destX, destY).
+		public void ReadPixels(Rect source, int destX, int destY)
+		{
+			RenderTexture rt = RenderTexture.active;
+			if (rt == null) return;
+			for (int y = 0; y < (int)source.height; y++)
+				for (int x = 0; x < (int)source.width; x++)
+				{
+					int sx = (int)source.x + x, sy = (int)source.y + y;
+					if (sx < rt.width && sy < rt.height) SetPixel(destX + x, destY + y, rt.mPixels[sy * rt.width + sx]);
+				}
+		}
 
 		// Keeps the image bytes and reads the size from the PNG (or JPEG) header.
 		public bool LoadImage(byte[] data)
@@ -76,10 +87,12 @@ namespace UnityEngine
 		}
 	}
 
+	// Its pixels are what GL drew into it while it was active.
 	public sealed class RenderTexture : Texture
 	{
 		public static RenderTexture active;
-		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) { mWidth = width; mHeight = height; }
+		internal Color[] mPixels;
+		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) { mWidth = width; mHeight = height; mPixels = new Color[width * height]; }
 	}
 
 	public sealed class Sprite : Object

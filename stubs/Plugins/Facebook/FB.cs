@@ -45,6 +45,11 @@ public static class FB
 		if (callback != null) callback(new FBResult());
 	}
 
+	public static void AppRequest(string message)
+	{
+		Debug.Log("[FB] AppRequest \"" + message + "\"");
+	}
+
 	public static void Logout()
 	{
 		Debug.Log("[FB] Logout");

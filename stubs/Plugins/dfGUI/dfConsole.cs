@@ -1,4 +1,4 @@
-// Stand-in for dfGUI's input and rendering: the player's console commands `click`, `type` and `show` on the controls.
+// Stand-in for dfGUI's input and rendering: the player's console commands `click`, `type`, `drag` and `show` on the controls.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -14,6 +14,7 @@ public static class dfConsole
 		sRegistered = true;
 		StandInPlayer.AddCommand("click NAME", Click);
 		StandInPlayer.AddCommand("type NAME TEXT", Type);
+		StandInPlayer.AddCommand("drag NAME", Drag);
 		StandInPlayer.AddCommand("show", rest => Show());
 	}
 
@@ -25,6 +26,33 @@ public static class dfConsole
 		Vector2 screen = c.GetManager().GuiToScreen(centre);
 		StandInPlayer.SetMouse(new Vector3(screen.x, screen.y, 0));
 		c.Press(centre);
+	}
+
+	/// <summary>A finger across the control's area, to and fro in rows 40 GUI pixels apart, 20 pixels a frame, told to
+	/// the pan gesture on the control or above it; Input.mousePosition follows.</summary>
+	static void Drag(string name)
+	{
+		dfControl c = Find<dfControl>(name.Trim());
+		if (c == null) return;
+		dfPanGesture pan = null;
+		for (Transform t = c.transform; t != null && pan == null; t = t.parent) pan = t.GetComponent<dfPanGesture>();
+		if (pan == null)
+		{
+			Console.WriteLine("no pan gesture on " + name);
+			return;
+		}
+		Vector2 p = c.AbsolutePosition(), screen = Vector2.zero;
+		int phase = 0, row = 0;
+		for (float y = Mathf.Min(20, c.Size.y / 2); y < c.Size.y; y += 40, row++)
+			for (float i = 0; i <= c.Size.x; i += 20)
+			{
+				screen = c.GetManager().GuiToScreen(p + new Vector2(row % 2 == 0 ? i : c.Size.x - i, y));
+				StandInPlayer.SetMouse(screen);
+				pan.Raise(phase, screen);
+				phase = 1;
+				StandInPlayer.Frame();
+			}
+		pan.Raise(2, screen);
 	}
 
 	static void Type(string rest)

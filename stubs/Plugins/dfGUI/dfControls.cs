@@ -8,6 +8,7 @@ public class dfLabel : dfControl
 	public string Text { get { return mText; } set { mText = value ?? ""; } }
 	public string BackgroundSprite { get; set; }
 	public Color32 BackgroundColor { get; set; }
+	public float TextScale { get; set; }
 
 	internal override string Describe() { return "\"" + mText + "\""; }
 }
@@ -116,6 +117,15 @@ public class dfProgressBar : dfControl
 		}
 	}
 	public event PropertyChangedEventHandler<float> ValueChanged;
+
+	/// <summary>Set by the scene: a touch sets the value from where the bar is touched.</summary>
+	public bool ActAsSlider;
+
+	protected override void OnClick(dfMouseEventArgs args)
+	{
+		base.OnClick(args);
+		if (ActAsSlider) Value = mMin + (mMax - mMin) * (args.Position.x - AbsolutePosition().x) / Width;
+	}
 
 	internal override string Describe() { return "value " + mValue + " of " + mMin + ".." + mMax; }
 }

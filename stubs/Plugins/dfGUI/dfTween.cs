@@ -71,10 +71,17 @@ public class dfTweenGroup : MonoBehaviour
 
 public delegate void dfGestureEventHandler<T>(T gesture);
 
-/// <summary>The console has no drag, so its events are only subscribed to.</summary>
+/// <summary>The console's drag raises its events (phase 0 start, 1 move, 2 end) at screen positions.</summary>
 public class dfPanGesture : MonoBehaviour
 {
 	public Vector2 CurrentPosition { get; set; }
 
 	public event dfGestureEventHandler<dfPanGesture> PanGestureStart, PanGestureMove, PanGestureEnd;
+
+	internal void Raise(int phase, Vector2 position)
+	{
+		CurrentPosition = position;
+		dfGestureEventHandler<dfPanGesture> h = phase == 0 ? PanGestureStart : phase == 1 ? PanGestureMove : PanGestureEnd;
+		if (h != null) h(this);
+	}
 }

@@ -407,7 +407,7 @@ namespace Ixvirex.Networking
 				if (mReconnectRetry == 1)
 				{
 					Debug.Print("reconnect countdown start", Debug.LOG_PRIORITY_WARNING);
-					mReconnectTimer.Change(120000, Timeout.Infinite);
+					mReconnectTimer.Change(mReconnectMaxTime * 1000, Timeout.Infinite);
 					mCallback.OnStartReconnect();
 				}
 			}

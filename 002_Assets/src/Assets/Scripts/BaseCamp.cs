@@ -504,6 +504,7 @@ public class BaseCamp : MonoBehaviour
     {
 
         Debug.Log("BaseCamp.SocketThread_OnReconnected=" + NetworkManager.Instance.ConnectionStatus);
+        if (Socket_OnRCOK != null) { Socket_OnRCOK(arg1); }
     }
 
     //Getter & Setter

@@ -203,6 +203,7 @@ public class LobbyMain : MonoBehaviour
         baseCamp.Socket_OnGetLotteryRank += vOnGetLotteryRank;
         baseCamp.Socket_OnGoLobby += vSocketGoLobby;
         baseCamp.Socket_OnConditionJoin += vSocketCoditionJoin;
+        baseCamp.Socket_OnSJS2 += vOnSJS2;
         baseCamp.Socket_OnInit += vSocketGInit;
         baseCamp.Socket_OnRCOK +=OnRCOK;
         baseCamp.Socket_OnScratchCardNum += ScratchCardSet;
@@ -230,6 +231,7 @@ public class LobbyMain : MonoBehaviour
         baseCamp.Socket_OnGetLotteryRank -= vOnGetLotteryRank;
         baseCamp.Socket_OnGoLobby -= vSocketGoLobby;
         baseCamp.Socket_OnConditionJoin -= vSocketCoditionJoin;
+        baseCamp.Socket_OnSJS2 -= vOnSJS2;
         baseCamp.Socket_OnInit -= vSocketGInit;
         baseCamp.Socket_OnRCOK -= OnRCOK;
         baseCamp.Socket_OnScratchCardNum -= ScratchCardSet;

@@ -3,8 +3,6 @@ using UnityEngine;
 public static class IxvirexInvite
 {
     private const string ACTION_VIEW = "android.intent.action.VIEW";
-    private const string ACTION_SEND = "android.intent.action.SEND";
-    private const string EXTRA_TEXT = "android.intent.extra.TEXT";
     private const string FACEBOOK_PACKAGE = "com.facebook.katana";
 
     public static void ShowFacebookPage(string page_id, string page_url)
@@ -14,7 +12,7 @@ public static class IxvirexInvite
 
     public static void ShowFacebookInvite(string message)
     {
-        RunOnUiThread(new AndroidJavaRunnable(new FacebookInviteRunnable(message).Run));
+        FB.AppRequest(message);
     }
 
     private static AndroidJavaObject GetActivity()
@@ -50,26 +48,6 @@ public static class IxvirexInvite
             string uri = launch != null ? "fb://page/" + mPageId : mPageUrl;
             AndroidJavaObject data = new AndroidJavaClass("android.net.Uri").CallStatic<AndroidJavaObject>("parse", uri);
             AndroidJavaObject intent = new AndroidJavaObject("android.content.Intent", ACTION_VIEW, data);
-            activity.Call("startActivity", intent);
-        }
-    }
-
-    private sealed class FacebookInviteRunnable
-    {
-        private string mMessage;
-
-        public FacebookInviteRunnable(string message)
-        {
-            this.mMessage = message ?? string.Empty;
-        }
-
-        public void Run()
-        {
-            AndroidJavaObject activity = IxvirexInvite.GetActivity();
-            AndroidJavaObject intent = new AndroidJavaObject("android.content.Intent", ACTION_SEND);
-            intent.Call<AndroidJavaObject>("setType", "text/plain");
-            intent.Call<AndroidJavaObject>("putExtra", EXTRA_TEXT, mMessage);
-            intent.Call<AndroidJavaObject>("setPackage", FACEBOOK_PACKAGE);
             activity.Call("startActivity", intent);
         }
     }

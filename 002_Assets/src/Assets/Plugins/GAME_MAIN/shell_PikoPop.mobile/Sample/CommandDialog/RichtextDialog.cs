@@ -41,6 +41,7 @@ public class RichtextDialog : MonoBehaviour, IMenuButton
 		{
 			if( _btn1Action != null )
 				_btn1Action();
+			mCancelAction = null;
 			MenuButtonManager.Instance.ExecuteBackQueue();
 		};
 		
@@ -48,6 +49,7 @@ public class RichtextDialog : MonoBehaviour, IMenuButton
 		{
 			if( _btn2Action != null )
 				_btn2Action();
+			mCancelAction = null;
 			MenuButtonManager.Instance.ExecuteBackQueue();
 		};
 	}

@@ -1,0 +1,250 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using GameServerStandIn;
+using UnityEngine;
+using Xunit;
+
+public class GameTests
+{
+	// from the lobby to a running round
+	static void Play(Game game, int tickets = 1)
+	{
+		PlayTests.Join(game, tickets);
+		game.UntilShown("GamePanel/TicketIndexLabel");
+	}
+
+	static List<string> Drawn(Game game)
+	{
+		return Regex.Matches(game.Output, "gDrawBall \\[\"(\\d+)\"\\]").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
+	}
+
+	static List<string> Ticket(Game game)
+	{
+		return Regex.Matches(game.Show(), "TicketNum_(\\d+) ").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
+	}
+
+	static T Get<T>(string name) where T : Component
+	{
+		return GameObject.Find(name).GetComponent<T>();
+	}
+
+	[Fact]
+	public void TheRoundStartsWithTheIntroTicketsAvatarsAndNumbers()
+	{
+		using (Game game = new Game())
+		{
+			Play(game, 3);
+			string screen = game.Show();
+			Assert.Contains("GameIntroManager/PlayerLabel  \"1\"", screen);
+			Assert.Contains("GameIntroManager/TicketLabel  \"3\"", screen);
+			Assert.Contains("GameIntroManager/CostLabel  \"500\"", screen);
+			Assert.Contains("GameIntroManager/FullHouseLabel  \"585\"", screen);
+			Assert.Contains("TicketIndexLabel  \"Ticket 1/3\"", screen);
+			List<string> first = Ticket(game);
+			Assert.Equal(15, first.Count);
+			game.Do("click TicketSwitchButton");
+			Assert.Contains("\"Ticket 2/3\"", game.Show());
+			Assert.NotEqual(first, Ticket(game));
+			Assert.Contains("PlayerInfo/Player_0", screen);
+			Assert.Equal("90", Get<NumCubeScript>("NumCube_90").CubeIndex);
+		}
+	}
+
+	[Fact]
+	public void BallsAreCalledShownAndMarkedInTheNumberView()
+	{
+		using (Game game = new Game())
+		{
+			Play(game);
+			game.Until(() => Drawn(game).Count >= 8);
+			List<string> drawn = Drawn(game);
+			Assert.Contains("[Audio] play number_" + drawn[0] + " volume 1", game.Output);
+			string screen = game.Show();
+			Assert.Contains(Get<dfLabel>("NowBallLabel").Text, drawn);
+			Assert.Equal(6, Regex.Matches(screen, "BallPoolContent/Bingo_\\d+\\s*$", RegexOptions.Multiline).Count);
+			game.Do("click SwitchButton", "wait 1");
+			screen = game.Show();
+			Assert.Contains("NumCube_90", screen);
+			Assert.DoesNotContain("BallPools", screen);
+			Assert.Equal("done", Get<NumCubeScript>("NumCube_" + drawn[0]).CubeState);
+			Assert.Equal("now", Get<NumCubeScript>("NumCube_" + Get<dfLabel>("NowBallLabel").Text).CubeState);
+			game.Do("click SwitchButton", "wait 1");
+			Assert.DoesNotContain("NumCube_90", game.Show());
+		}
+	}
+
+	[Fact]
+	public void OnlyADrawnNumberIsMarked()
+	{
+		using (Game game = new Game())
+		{
+			Play(game);
+			string hit = null;
+			game.Until(() => (hit = Ticket(game).Intersect(Drawn(game)).FirstOrDefault()) != null, 30);
+			game.Do("wait 0.2");
+			string miss = Ticket(game).Except(Drawn(game)).First();
+			game.Do("click TicketNum_" + miss, "click TicketNum_" + hit);
+			Assert.True(Get<TicketNumberCheck>("TicketNum_" + hit).NumCheck);
+			Assert.False(Get<TicketNumberCheck>("TicketNum_" + miss).NumCheck);
+		}
+	}
+
+	[Fact]
+	public void AClaimThatHoldsIsPaidAndBroadcastOneThatDoesNotIsRefused()
+	{
+		using (Game game = new Game())
+		{
+			Play(game);
+			game.Do("click TopLine", "wait 0.5");
+			Assert.Contains("AvatarMsgDescriptLabel  \"Ticket 1 has no Top Line.\"", game.Show());
+			Assert.DoesNotContain("(disabled)", game.Show());
+
+			game.Until(() => Ticket(game).Intersect(Drawn(game)).Count() >= 5, 40);
+			game.Do("click EarlyFive", "wait 1");
+			PlayTests.Sent(game, "gLottery [\"0\",\"EarlyFive\"]");
+			string screen = game.Show();
+			Assert.Contains("ClaimManager/EarlyFive  \"Early Five\"  (disabled)", screen);
+			Assert.Contains("EarlyFiveClaim/PlusLabel  \"+$50\"", screen);
+			Assert.Contains("EarlyFiveClaim/ClaimSprite", screen);
+			Assert.Matches("BroadCastMsg\\(Clone\\)/Msg  \"Player\\d+ won Early Five!\"", screen);
+			Assert.Equal(10550, Game.Server.FindUser(BaseCamp.Instance.UserID).Chips);
+		}
+	}
+
+	[Fact]
+	public void PressingAnAvatarShowsThatPlayer()
+	{
+		using (Game game = new Game())
+		{
+			Play(game, 2);
+			GameObject pop = GameObject.Find("InfoPopPanel");
+			bool shown = false;
+			pop.GetComponent<dfControl>().IsVisibleChanged += (c, v) => shown |= v;
+			game.Do("click Player_0");
+			Assert.True(shown);
+			Assert.False(pop.GetComponent<dfControl>().IsVisible);
+			Assert.Equal(BaseCamp.Instance.UserNickname, Get<dfLabel>("InfoPopPanel/NickName").Text);
+			Assert.Equal("Level:1", Get<dfLabel>("InfoPopPanel/Level").Text);
+			Assert.Equal("Chips:10000", Get<dfLabel>("InfoPopPanel/Money").Text);
+			Assert.Equal("Ticket Count:2", Get<dfLabel>("InfoPopPanel/TickNum").Text);
+			Assert.Equal(0.5f, Get<dfLabel>("InfoPopPanel/TopLine").Opacity);
+		}
+	}
+
+	[Fact]
+	public void BroadcastsAreListed()
+	{
+		using (Game game = new Game())
+		{
+			Play(game);
+			Game.Server.Send("gBrocastMsg", "[\"Welcome to the table!\"]");
+			Game.Server.Send("gBrocastMsg", "[\"Lucky day!\",\"0\"]");
+			game.UntilShown("Msg  \"Lucky day!\"");
+			string screen = game.Show();
+			Assert.Contains("BroadCastContent/BroadCastLabel(Clone)  \"Welcome to the table!\"", screen);
+			Assert.Contains("BroadCastContent/BroadCastMsg(Clone)/Msg  \"Lucky day!\"", screen);
+			string avatar = System.Text.RegularExpressions.Regex.Match(screen, "Player_0/BasicSprite  (sprite \\w+)").Groups[1].Value;
+			game.UntilShown("BroadCastMsg(Clone)/mBasicSprite  " + avatar, 10);
+		}
+	}
+
+	[Fact]
+	public void TheResultCountsDownAndGoesBackToTheLobby()
+	{
+		using (Game game = new Game())
+		{
+			Play(game);
+			Game.Server.BallSeconds = 0.02;
+			game.UntilShown("ResultPanel/SecLabel", 30);
+			string screen = game.Show();
+			Assert.Contains("SelfInfo/ResultLabel  \"You lost $500 chips.\"", screen);
+			Assert.DoesNotContain("BackLobbyBtn", screen);
+			game.UntilShown("SecLabel  \"7\"");
+			game.Do("click BackLobbyBtn");
+			game.Until(() => Application.loadedLevelName == "LobbyScene" && GameObject.Find("GameMain") == null, 15);
+			game.Do("wait 1");
+			Assert.Equal(10500, BaseCamp.Instance.GameChips);
+		}
+	}
+
+	[Fact]
+	public void TheBackKeyLeavesTheGame()
+	{
+		using (Game game = new Game())
+		{
+			Play(game);
+			Game.Server.BallSeconds = 5;
+			// a lobby pop-up left in the back queue takes the first Escape
+			game.Until(() => game.Do("key Escape", "wait 0.2", "show").Contains("Are you sure that you want to leave game?"));
+			game.Do("click m_Confirm");
+			PlayTests.Sent(game, "gFinish");
+			game.UntilShown("You lost $500 chips.");
+			game.Until(() => Application.loadedLevelName == "LobbyScene", 20);
+		}
+	}
+
+	[Fact]
+	public void ARestartedClientComesBackToTheRound()
+	{
+		string prefs = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid() + ".json");
+		using (Game game = new Game(prefs))
+		{
+			Play(game);
+			Game.Server.BallSeconds = 0.5;
+			game.Until(() => Drawn(game).Count >= 3);
+			int sent = Game.Server.Received().Count;
+			game.Start();
+			game.Until(() => Application.loadedLevelName == "Login");
+			game.Do("click FBLogin");
+			game.UntilShown("GamePanel/TicketIndexLabel");
+			PlayTests.Sent(game, "mRC_try", sent);
+			Assert.Matches("BallPoolContent/Bingo_\\d+/BallNumLabel", game.Show());
+			int before = Drawn(game).Count;
+			game.Until(() => Drawn(game).Count > before + 1);
+		}
+	}
+
+	[Fact]
+	public void DebugConsoleAndVolumeBars()
+	{
+		using (Game game = new Game())
+		{
+			Play(game);
+			game.Do("key LeftShift", "key D", "wait 0.1", "type Input hello", "click Send", "wait 0.1");
+			Assert.Contains("DebugPanel/Content  \"hello<br>\"", game.Show());
+			game.Do("click Clear");
+			Assert.Contains("DebugPanel/Content  \"\"", game.Show());
+			game.Do("click Close");
+			Assert.DoesNotContain("DebugPanel", game.Show());
+
+			game.Do("click VoiceBar", "click EffectBar");
+			Assert.Equal(0.5f, SoundManager.Instance.GetSoundVolume(SoundTypeEnum.Voice));
+			Assert.Equal(0.5f, SoundManager.Instance.GetSoundVolume(SoundTypeEnum.Effect));
+			int from = game.Output.Length;
+			game.Until(() => game.Output.Substring(from).Contains("[Audio] play number_"));
+			Assert.Matches("play number_\\d+ volume 0.5", game.Output.Substring(from));
+		}
+	}
+
+	[Fact]
+	public void ALostConnectionGoesBackToLogin()
+	{
+		Game.Server.ReconnectMaxTime = 1;
+		try
+		{
+			using (Game game = new Game())
+			{
+				Play(game);
+				foreach (Session s in Game.Server.Connected())
+					s.RcKey = null;
+				Game.Server.DropClients();
+				game.UntilShown("Oops!! Connection Broken.");
+				game.Do("click m_Confirm");
+				game.Until(() => Application.loadedLevelName == "Login");
+			}
+		}
+		finally { Game.Server.ReconnectMaxTime = 15; }
+	}
+}
