@@ -118,6 +118,7 @@ namespace GameServerStandIn
 				u.Chips -= p.Paid;
 				p.ChipsAfter = u.Chips;
 				mPlayed.Add(u);
+				ScratchRoundPlayed(u);
 				r.Players.Add(p);
 			}
 			p.Session = s;
@@ -203,6 +204,7 @@ namespace GameServerStandIn
 			r.Winners[prize] = pos;
 			p.Claims[prize] = "1";
 			p.User.Chips += r.Prizes[prize];
+			p.User.Wins[prize]++;
 			Reply(s, "gLottery", Arr("1", ticket, PRIZES[prize]));
 			foreach (Player q in r.Players.Where(x => x.Ready && !x.Left))
 				Reply(q.Session, "gLotteryState", Arr(pos, PRIZES[prize], p.Claims));

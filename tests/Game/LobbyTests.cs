@@ -347,6 +347,8 @@ public class LobbyTests : IDisposable
 	[Fact]
 	public void RanksWithoutWinnersSayServerNoData()
 	{
+		foreach (User u in Game.Server.Users())
+			u.Wins = new int[6];
 		Enter();
 		game.Do("click RankButton");
 		game.UntilShown("Server No Data...");
