@@ -132,7 +132,7 @@ public class AnimationObjectScript : MonoBehaviour {
 			dfControl _money = AnimationObject.AddPrefab( MoneyPrefab ).GetComponent<dfControl> ();
 			_money.name = "coin" + coinIndex.ToString();
 			coinIndex++;
-			coinGroup.Add ( GameObject.Find( _money.name ) );
+			coinGroup.Add ( _money.gameObject );
 
 			_money.RelativePosition = HoleSprite.RelativePosition;
 			_money.GetComponent<Rigidbody>().useGravity = true;

@@ -114,6 +114,34 @@ public class GameTests
 	}
 
 	[Fact]
+	public void TwoClaimsWonTogetherBothAnimateAndTheRoundEnds()
+	{
+		using (Game game = new Game())
+		{
+			Play(game);
+			List<string> cells = Ticket(game);
+			string[] rows = { "TopLine", "MiddleLine", "BottomLine" };
+			int row = -1;
+			Game.Server.BallSeconds = 0.05;
+			game.Until(() =>
+			{
+				List<string> drawn = Drawn(game);
+				if (drawn.Count >= 60) Game.Server.BallSeconds = 0.5;
+				row = Enumerable.Range(0, 3).FirstOrDefault(i => cells.Skip(i * 5).Take(5).All(drawn.Contains), -1);
+				return row >= 0;
+			}, 60);
+			game.Do("click EarlyFive", "wait 0.5", "click " + rows[row], "wait 5");
+			string screen = game.Show();
+			Assert.Contains("EarlyFiveClaim/ClaimSprite", screen);
+			Assert.Contains(rows[row] + "Claim/ClaimSprite", screen);
+			Assert.DoesNotContain("/coin", screen);
+			Assert.DoesNotContain("Exception", game.Output);
+			Game.Server.BallSeconds = 0.02;
+			game.UntilShown("ResultPanel/SecLabel", 30);
+		}
+	}
+
+	[Fact]
 	public void PressingAnAvatarShowsThatPlayer()
 	{
 		using (Game game = new Game())

@@ -202,7 +202,8 @@ public class LobbyTests : IDisposable
 	[Fact]
 	public void BackKeyLogsOutAndANewLoginWorks()
 	{
-		Enter();
+		Enter(u => u.DailyBonusTaken = false);
+		game.UntilShown("Gift_2");
 		game.Do("key Escape", "wait 0.3");
 		Assert.Contains("Are you sure that you want to logout?", game.Show());
 		int from = game.Output.Length;
@@ -211,6 +212,14 @@ public class LobbyTests : IDisposable
 		Assert.Contains("[Ads] AdMediation ShowAd", game.Output.Substring(from));
 		game.GuestLogin();
 		Assert.Contains("InfosButton  \"" + user.Nickname, game.Show());
+		// the daily bonus left open by the logout opens again and pays
+		game.UntilShown("Gift_2");
+		int chips = user.Chips + Game.Server.DailyBonus;
+		game.Do("click Gift_2");
+		game.UntilShown("ChipsButton  \"" + Chips(chips) + "\"");
+		game.UntilShown("You earned daily bonus");
+		game.Do("click DailyBonusPanel(Clone)/MainPanel/CloseButton", "wait 0.3", "click InfosButton", "wait 0.5");
+		Assert.Contains("InfosPanel", game.Show());
 	}
 
 	// ---- issue 7 ----

@@ -55,6 +55,11 @@ public class DayilyBonusMain : MonoBehaviour {
 		vSetPopupTween();
 	}
 
+	void OnDestroy()
+	{
+		BaseCamp.Instance.Socket_OnGetLoginBonus -= vGetLoginBonus;
+	}
+
 	void vPanelAdjustment()
 	{
 		dfPanel _thisPanel = this.gameObject.GetComponent<dfPanel>();
