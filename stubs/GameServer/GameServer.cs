@@ -19,6 +19,7 @@ namespace GameServerStandIn
 		public string Device;
 		public User User;
 		public TcpClient Tcp;
+		public Player Queued;	// the queued player this session's closed connection took off the table
 		public readonly List<string> Sent = new List<string>();	// counted commands (not ! or _), replayed after SEQ
 	}
 
@@ -165,7 +166,11 @@ namespace GameServerStandIn
 				tcp.Close();
 				lock (mLock)
 				{
-					if (s.Tcp == tcp) s.Tcp = null;
+					if (s.Tcp == tcp)
+					{
+						s.Tcp = null;
+						LeaveQueue(s);
+					}
 					if (s.RcKey == null) mSessions.Remove(s);
 				}
 				Log("game connection closed" + (s.User != null ? " (user " + s.User.Id + ")" : ""));
@@ -236,6 +241,7 @@ namespace GameServerStandIn
 			mSessions.Remove(s);
 			if (old.Tcp != null && old.Tcp != tcp) old.Tcp.Close();
 			old.Tcp = tcp;
+			BackToQueue(old);
 			Reply(old, "!RCOK");
 			List<string> missed = old.Sent.Skip(seq).ToList();
 			old.Sent.RemoveRange(Math.Min(seq, old.Sent.Count), old.Sent.Count - Math.Min(seq, old.Sent.Count));

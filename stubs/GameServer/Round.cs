@@ -13,7 +13,7 @@ namespace GameServerStandIn
 		public List<int[]> Tickets = new List<int[]>();	// 27 cells, 0 empty
 		public string[] Claims = Enumerable.Repeat("0", 6).ToArray();
 		public int Paid, ChipsAfter;
-		public bool Ready, Left;
+		public bool Ready, Left, FirstGame;	// FirstGame: joined by the first game's tickets, with no queue panel
 	}
 
 	public class Round
@@ -113,7 +113,7 @@ namespace GameServerStandIn
 					Round started = r;
 					new Thread(() => Play(started)) { IsBackground = true }.Start();
 				}
-				p = new Player { User = u, Paid = tickets * cost };
+				p = new Player { User = u, Paid = tickets * cost, FirstGame = FirstTickets(u) != "0" };
 				for (int i = 0; i < tickets; i++) p.Tickets.Add(Ticket());
 				u.Chips -= p.Paid;
 				p.ChipsAfter = u.Chips;
@@ -126,10 +126,11 @@ namespace GameServerStandIn
 		}
 
 		// conditionJoin [seconds to the start] to the player, sJS2 [tickets at the table, ticket cost] to the queue
+		// (a first game's player has no queue panel)
 		private void Queued(Round r, Player p)
 		{
 			Reply(p.Session, "conditionJoin", Arr(Math.Max(0, (int) Math.Ceiling((r.StartAt - DateTime.Now).TotalSeconds))));
-			foreach (Player q in r.Players.Where(x => !x.Left))
+			foreach (Player q in r.Players.Where(x => !x.Left && !x.FirstGame))
 				Reply(q.Session, "sJS2", Arr(r.Players.Where(x => !x.Left).Sum(x => x.Tickets.Count), r.Cost));
 		}
 
@@ -174,7 +175,7 @@ namespace GameServerStandIn
 			return new object[] { u.Id, u.Nickname, PhotoUrl(u), u.Level, u.Chips, p.Tickets.Count, p.Claims };
 		}
 
-		// ["1"]: the player's scene is ready; gInit with the round so far.
+		// ["1"]: the player's scene is ready; gInit with the round so far, and the table told in the broadcasts.
 		private void OnGReady(Session s, string[] a)
 		{
 			Round r;
@@ -186,6 +187,7 @@ namespace GameServerStandIn
 			Reply(s, "gInit", Arr(r.Players.Select(PlayerInfo).ToArray(), r.Players.IndexOf(p),
 				new object[] { r.Players.Count, tickets, r.Cost, r.Prizes[5], r.Prizes[4], r.Prizes[0], r.Prizes[1] },
 				p.Tickets.Select(t => t.Cast<object>().ToArray()).ToArray(), BallSeconds, r.Balls.Cast<object>().ToArray(), r.Winners.Cast<object>().ToArray()));
+			Reply(s, "gBrocastMsg", Arr(r.Players.Count + " players, " + tickets + " tickets: Full House pays $" + r.Prizes[5] + "!"));
 		}
 
 		// [ticket, prize]: checked against the balls drawn; a valid claim is paid and told to every player.
@@ -254,6 +256,25 @@ namespace GameServerStandIn
 			mRounds.Remove(r);
 			foreach (Player p in r.Players.Where(x => !x.Left))
 				Reply(p.Session, "gFinish", FinishArgs(r, p));
+		}
+
+		// A queued player whose connection closed has left the table, refunded at once; a reconnect puts it back.
+		private void LeaveQueue(Session s)
+		{
+			Round r = null;
+			Player p = s.User == null ? null : Find(s.User, out r);
+			if (p == null || p.Session != s || r.Running) return;
+			Leave(s, false);
+			s.Queued = p;
+		}
+
+		private void BackToQueue(Session s)
+		{
+			Player p = s.Queued;
+			s.Queued = null;
+			if (p == null || !p.Left || !mRounds.Any(r => !r.Running && r.Players.Contains(p))) return;
+			p.Left = false;
+			p.User.Chips -= p.Paid;
 		}
 
 		// A user back in a running round gets mRC_begin and mRC_ok; one still queued is taken out and refunded.

@@ -167,11 +167,10 @@ public class GameTests
 		using (Game game = new Game())
 		{
 			Play(game);
-			Game.Server.Send("gBrocastMsg", "[\"Welcome to the table!\"]");
 			Game.Server.Send("gBrocastMsg", "[\"Lucky day!\",\"0\"]");
 			game.UntilShown("Msg  \"Lucky day!\"");
 			string screen = game.Show();
-			Assert.Contains("BroadCastContent/BroadCastLabel(Clone)  \"Welcome to the table!\"", screen);
+			Assert.Contains("BroadCastContent/BroadCastLabel(Clone)  \"1 players, 1 tickets: Full House pays $195!\"", screen);
 			Assert.Contains("BroadCastContent/BroadCastMsg(Clone)/Msg  \"Lucky day!\"", screen);
 			string avatar = System.Text.RegularExpressions.Regex.Match(screen, "Player_0/BasicSprite  (sprite \\w+)").Groups[1].Value;
 			game.UntilShown("BroadCastMsg(Clone)/mBasicSprite  " + avatar, 10);

@@ -125,7 +125,7 @@ public class PlayTests
 			game.Do("wait 1");
 			Assert.Equal("LobbyScene", Application.loadedLevelName);
 			Assert.DoesNotContain("QueuePanel", game.Show());
-			Assert.Equal(11000, Me().Chips);
+			Assert.Contains("ChipsButton  \"11,000\"", game.Show());
 		}
 	}
 
@@ -144,6 +144,8 @@ public class PlayTests
 				Sent(game, "go_lobby [\"0\",\"500\",\"1\"]");
 				Sent(game, "conditionJoin [\"2\",\"500\"]");
 				game.Until(() => GameObject.Find("GameMain") != null && GameObject.Find("LobbyScene") == null, 20);
+				game.UntilShown("\"Ticket 1/2\"");
+				Assert.DoesNotContain("Exception", game.Output);
 			}
 		}
 		finally { Game.Server.FirstGameTickets = 0; }
