@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using GameServerStandIn;
 using UnityEngine;
@@ -23,6 +25,19 @@ public class GameTests
 	static List<string> Ticket(Game game)
 	{
 		return Regex.Matches(game.Show(), "TicketNum_(\\d+) ").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
+	}
+
+	// another user, on a second device, joins the table the test's user waits at, with one ticket
+	static User Seat()
+	{
+		using (TcpClient tcp = new TcpClient("127.0.0.1", Game.Server.Port + 1))
+		using (StreamReader reader = new StreamReader(tcp.GetStream()))
+		{
+			byte[] lines = System.Text.Encoding.UTF8.GetBytes("0fb_connect [\"" + Guid.NewGuid() + "\"]\0" + "1conditionJoin [\"1\",\"500\"]\0");
+			tcp.GetStream().Write(lines, 0, lines.Length);
+			while (!reader.ReadLine().StartsWith("conditionJoin")) { }
+		}
+		return Game.Server.Users().Last();
 	}
 
 	static T Get<T>(string name) where T : Component
@@ -80,14 +95,15 @@ public class GameTests
 	{
 		using (Game game = new Game())
 		{
-			Play(game);
+			Play(game, 2);
 			string hit = null;
 			game.Until(() => (hit = Ticket(game).Intersect(Drawn(game)).FirstOrDefault()) != null, 30);
 			game.Do("wait 0.2");
 			string miss = Ticket(game).Except(Drawn(game)).First();
-			game.Do("click TicketNum_" + miss, "click TicketNum_" + hit);
-			Assert.True(Get<TicketNumberCheck>("TicketNum_" + hit).NumCheck);
-			Assert.False(Get<TicketNumberCheck>("TicketNum_" + miss).NumCheck);
+			game.Do("click TicketNum_" + miss, "click TicketNum_" + hit, "click TicketSwitchButton", "click TicketSwitchButton");
+			string screen = game.Show();
+			Assert.Contains("TicketNum_" + hit + "  \"" + hit + "\"  sprite pic_hole", screen);
+			Assert.Contains("TicketNum_" + miss + "  \"" + miss + "\"" + Environment.NewLine, screen);
 		}
 	}
 
@@ -118,18 +134,26 @@ public class GameTests
 	{
 		using (Game game = new Game())
 		{
-			Play(game, 2);
-			GameObject pop = GameObject.Find("InfoPopPanel");
-			bool shown = false;
-			pop.GetComponent<dfControl>().IsVisibleChanged += (c, v) => shown |= v;
-			game.Do("click Player_0");
-			Assert.True(shown);
-			Assert.False(pop.GetComponent<dfControl>().IsVisible);
-			Assert.Equal(BaseCamp.Instance.UserNickname, Get<dfLabel>("InfoPopPanel/NickName").Text);
-			Assert.Equal("Level:1", Get<dfLabel>("InfoPopPanel/Level").Text);
-			Assert.Equal("Chips:10000", Get<dfLabel>("InfoPopPanel/Money").Text);
-			Assert.Equal("Ticket Count:2", Get<dfLabel>("InfoPopPanel/TickNum").Text);
-			Assert.Equal(0.5f, Get<dfLabel>("InfoPopPanel/TopLine").Opacity);
+			PlayTests.Join(game, 2);
+			PlayTests.Sent(game, "conditionJoin");
+			User other = Seat();
+			game.UntilShown("GamePanel/TicketIndexLabel");
+			game.Do("press Player_0");
+			string screen = game.Show();
+			Assert.Contains("InfoPopPanel/NickName  \"" + BaseCamp.Instance.UserNickname + "\"", screen);
+			Assert.Contains("InfoPopPanel/Level  \"Level:1\"", screen);
+			Assert.Contains("InfoPopPanel/Money  \"Chips:10000\"", screen);
+			Assert.Contains("InfoPopPanel/TickNum  \"Ticket Count:2\"", screen);
+			Assert.Contains("InfoPopPanel/TopLine  \"\"  sprite pic_menu_01", screen);
+			game.Do("release");
+			Assert.DoesNotContain("InfoPopPanel", game.Show());
+			game.Do("press InfoScrollPanel/Player_1");
+			screen = game.Show();
+			Assert.Contains("InfoPopPanel/NickName  \"" + other.Nickname + "\"", screen);
+			Assert.Contains("InfoPopPanel/Money  \"Chips:9500\"", screen);
+			Assert.Contains("InfoPopPanel/TickNum  \"Ticket Count:1\"", screen);
+			game.Do("release");
+			Assert.DoesNotContain("InfoPopPanel", game.Show());
 		}
 	}
 

@@ -1,4 +1,4 @@
-// Stand-in for dfGUI's input and rendering: the player's console commands `click`, `type`, `drag` and `show` on the controls.
+// Stand-in for dfGUI's input and rendering: the player's console commands `click`, `press`, `release`, `type`, `drag` and `show` on the controls.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -6,6 +6,7 @@ using UnityEngine;
 public static class dfConsole
 {
 	static bool sRegistered;
+	static dfControl sHeld;	// the control a finger is held on, from press to release
 
 	/// <summary>Adds the commands to the player's console; the first control's Awake calls it too.</summary>
 	public static void Register()
@@ -13,6 +14,8 @@ public static class dfConsole
 		if (sRegistered) return;
 		sRegistered = true;
 		StandInPlayer.AddCommand("click NAME", Click);
+		StandInPlayer.AddCommand("press NAME", Press);
+		StandInPlayer.AddCommand("release", rest => Release());
 		StandInPlayer.AddCommand("type NAME TEXT", Type);
 		StandInPlayer.AddCommand("drag NAME", Drag);
 		StandInPlayer.AddCommand("show", rest => Show());
@@ -21,11 +24,31 @@ public static class dfConsole
 	static void Click(string name)
 	{
 		dfControl c = Find<dfControl>(name.Trim());
+		if (c != null) c.Press(Touch(c));
+	}
+
+	static void Press(string name)
+	{
+		dfControl c = Find<dfControl>(name.Trim());
 		if (c == null) return;
+		sHeld = c;
+		c.Hold(Touch(c), true);
+	}
+
+	static void Release()
+	{
+		if (sHeld) sHeld.Hold(Touch(sHeld), false);
+		else Console.WriteLine("no finger held");
+		sHeld = null;
+	}
+
+	/// <summary>The control's centre in GUI pixels; Input.mousePosition moves there.</summary>
+	static Vector2 Touch(dfControl c)
+	{
 		Vector2 centre = c.AbsolutePosition() + c.Size / 2;
 		Vector2 screen = c.GetManager().GuiToScreen(centre);
 		StandInPlayer.SetMouse(new Vector3(screen.x, screen.y, 0));
-		c.Press(centre);
+		return centre;
 	}
 
 	/// <summary>A finger across the control's area, to and fro in rows 40 GUI pixels apart, 20 pixels a frame, told to

@@ -152,6 +152,14 @@ public class dfControl : MonoBehaviour
 		OnClick(args);
 	}
 
+	/// <summary>A finger put down on the control and held (MouseDown), or lifted from it (MouseUp, no Click).</summary>
+	internal void Hold(Vector2 position, bool down)
+	{
+		var args = new dfMouseEventArgs(position);
+		if (down) Raise(MouseDown, "OnMouseDown", args);
+		else Raise(MouseUp, "OnMouseUp", args);
+	}
+
 	protected virtual void OnClick(dfMouseEventArgs args)
 	{
 		Raise(Click, "OnClick", args);

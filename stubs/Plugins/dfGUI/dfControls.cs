@@ -10,7 +10,10 @@ public class dfLabel : dfControl
 	public Color32 BackgroundColor { get; set; }
 	public float TextScale { get; set; }
 
-	internal override string Describe() { return "\"" + mText + "\""; }
+	internal override string Describe()
+	{
+		return "\"" + mText + "\"" + (string.IsNullOrEmpty(BackgroundSprite) ? "" : "  sprite " + BackgroundSprite);
+	}
 }
 
 public class dfRichTextLabel : dfLabel
