@@ -1,5 +1,6 @@
-// Stand-in for the company's game server: its HTTP side (server list, pictures, pages), reached as the client's proxy.
+// Stand-in for the company's game server: its HTTP side (server list, photo uploads, pictures, pages), reached as the client's proxy.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Net.Sockets;
@@ -9,6 +10,9 @@ namespace GameServerStandIn
 {
 	public partial class GameServer
 	{
+		private readonly Dictionary<string, byte[]> mPhotos = new Dictionary<string, byte[]>();	// uploaded photos by path
+		private int mPhotoSerial;
+
 		private void ServeHttp(TcpClient tcp)
 		{
 			try
@@ -23,19 +27,34 @@ namespace GameServerStandIn
 						head.Append((char) b);
 						if (head.Length >= 4 && head.ToString(head.Length - 4, 4) == "\r\n\r\n") break;
 					}
-					string[] request = head.ToString().Split('\n')[0].Trim().Split(' ');
+					string[] lines = head.ToString().Split('\n');
+					string[] request = lines[0].Trim().Split(' ');
+					int length = 0;
+					foreach (string line in lines)
+						if (line.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase)) int.TryParse(line.Substring(15).Trim(), out length);
+					byte[] posted = new byte[length];
+					for (int read = 0, n; read < length && (n = stream.Read(posted, read, length - read)) > 0; read += n) { }
 					string target = request.Length > 1 ? request[1] : "/";
 					Uri uri;
 					string path = Uri.TryCreate(target, UriKind.Absolute, out uri) ? uri.AbsolutePath : target.Split('?')[0];
 					string lower = path.ToLowerInvariant();
 
-					string type;
+					string type, status = "200 OK";
 					byte[] body;
 					if (lower.EndsWith("mj.php"))
 					{
 						type = "application/json";
 						body = Encoding.UTF8.GetBytes("[\"" + Host + "\", " + (Port + 1) + ", " + (Port + 1) + ", \"" + ProxyKey + "\", 1, 0, \"IN\"]");
 					}
+					else if (lower.EndsWith("upload_photo.php"))
+					{
+						type = "text/plain";
+						string url = SavePhoto(System.Web.HttpUtility.ParseQueryString(uri != null ? uri.Query : "").Get("session"), posted);
+						if (url == null) status = "403 Forbidden";
+						body = Encoding.UTF8.GetBytes(url ?? "no such session");
+					}
+					else if ((body = Photo(path)) != null)
+						type = lower.EndsWith(".jpg") ? "image/jpeg" : "image/png";
 					else if (lower.EndsWith(".png") || lower.EndsWith(".jpg"))
 					{
 						type = "image/png";
@@ -48,8 +67,8 @@ namespace GameServerStandIn
 						type = "text/html; charset=utf-8";
 						body = Encoding.UTF8.GetBytes("<html><body><p>Bollywood Tambola game server stand-in: " + path + "</p></body></html>");
 					}
-					Log("http " + (request.Length > 0 ? request[0] : "?") + " " + target + " -> " + type + " " + body.Length + " bytes");
-					byte[] header = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: " + type + "\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
+					Log("http " + (request.Length > 0 ? request[0] : "?") + " " + target + " -> " + status + " " + type + " " + body.Length + " bytes");
+					byte[] header = Encoding.ASCII.GetBytes("HTTP/1.1 " + status + "\r\nContent-Type: " + type + "\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
 					stream.Write(header, 0, header.Length);
 					stream.Write(body, 0, body.Length);
 				}
@@ -58,6 +77,26 @@ namespace GameServerStandIn
 			{
 				Log("http error " + e.Message);
 			}
+		}
+
+		// An uploaded picture becomes the photo of the session's user, served at the URL returned (null: no such session).
+		private string SavePhoto(string session, byte[] picture)
+		{
+			lock (mLock)
+			{
+				User u;
+				if (session == null || picture.Length == 0 || !mBySession.TryGetValue(session, out u)) return null;
+				string path = "/photos/" + u.Id + "-" + (++mPhotoSerial) + (picture[0] == 0xFF ? ".jpg" : ".png");
+				mPhotos[path] = picture;
+				u.Photo = "http://" + Host + ":" + Port + path;
+				return u.Photo;
+			}
+		}
+
+		private byte[] Photo(string path)
+		{
+			byte[] picture;
+			lock (mLock) return mPhotos.TryGetValue(path, out picture) ? picture : null;
 		}
 
 		// A w x h RGB PNG of one colour picked from the seed.

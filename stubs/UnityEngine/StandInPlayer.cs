@@ -43,6 +43,7 @@ namespace UnityEngine
 		static readonly List<KeyValuePair<Object, float>> sDestroy = new List<KeyValuePair<Object, float>>();
 		static readonly List<AsyncOperation> sLoads = new List<AsyncOperation>();
 		static readonly List<BuildContext> sBuilds = new List<BuildContext>();
+		static readonly ConcurrentQueue<string[]> sFromJava = new ConcurrentQueue<string[]>();
 		static bool sEndPhase, sQuitSent;
 		static double sNextFrame;
 		internal static bool sQuit;
@@ -71,6 +72,12 @@ namespace UnityEngine
 
 		/// <summary>Loads a scene now, as a non-additive load does (for the start's first scene).</summary>
 		public static void LoadScene(string name) { Load(name, false); }
+
+		/// <summary>UnitySendMessage from the phone's Java side (any thread): the object of that name gets it at the next frame.</summary>
+		internal static void SendFromJava(string objectName, string method, string arg)
+		{
+			sFromJava.Enqueue(new[] { objectName, method, arg });
+		}
 
 		public static void Pause(bool paused)
 		{
@@ -141,11 +148,17 @@ namespace UnityEngine
 			sNextFrame = Math.Max(sNextFrame, Time.sClock.Elapsed.TotalSeconds - 0.1) + 1.0 / 30;
 		}
 
-		/// <summary>One frame: Start, FixedUpdate, Update, invokes, coroutines, Start of the scripts made meanwhile, LateUpdate, cameras (OnPostRender), end of frame, destroys.</summary>
+		/// <summary>One frame: messages from Java, Start, FixedUpdate, Update, invokes, coroutines, Start of the scripts made meanwhile, LateUpdate, cameras (OnPostRender), end of frame, destroys.</summary>
 		public static void Frame()
 		{
 			Time.Advance();
 			Input.NextFrame();
+			string[] message;
+			for (int n = sFromJava.Count; n > 0 && sFromJava.TryDequeue(out message); n--)
+			{
+				GameObject target = Find(message[0]);
+				if (target != null) target.SendMessage(message[1], message[2]);
+			}
 			foreach (AsyncOperation op in sLoads.ToArray())
 			{
 				if (op.mFrame >= Time.frameCount) continue;
@@ -190,6 +203,7 @@ namespace UnityEngine
 			sLoads.Clear();
 			sLoaded.Clear();
 			sBuilds.Clear();
+			sFromJava.Clear();
 			sLevel = "";
 			sLevelIndex = 0;
 			sQuit = sQuitSent = false;

@@ -20,7 +20,7 @@ namespace UnityEngine
 			public bool IsBypassed(Uri host) { return mProxy == null || host.Scheme != "http"; }
 		}
 
-		static readonly HttpClient sClient = MakeClient();
+		internal static readonly HttpClient sClient = MakeClient();
 		volatile bool mDone;
 		byte[] mBytes = new byte[0];
 		Texture2D mTexture;

@@ -50,8 +50,17 @@ public sealed class Game : IDisposable
 	public Game(string prefs = null)
 	{
 		Server.RefuseState = null;
+		Environment.SetEnvironmentVariable("PHOTO", null);
 		Environment.SetEnvironmentVariable("PLAYERPREFS", prefs ?? Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json"));
 		Start();
+	}
+
+	// the phone's camera and gallery hold a size x size picture (its file named by PHOTO)
+	public void Picture(int size)
+	{
+		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
+		File.WriteAllBytes(path, GameServer.Png(size, size, size));
+		Environment.SetEnvironmentVariable("PHOTO", path);
 	}
 
 	// the app started anew: same PlayerPrefs, fresh objects

@@ -87,24 +87,6 @@ public class LobbyTests : IDisposable
 		Assert.Contains("InfosButton/EXPbar  value " + user.Exp + " of 0.." + user.NextExp, screen);
 		Assert.Contains("DefaultGraphPhoto  sprite " + new[] { "m1", "m2", "m3", "m4", "f1", "f2", "f3", "f4" }[user.Avatar - 1], screen);
 		Assert.Contains("[Audio] play GameMix", game.Output);
-
-		// an uploaded photo is fetched once, then kept
-		user.Photo = "http://127.0.0.1:" + Game.Server.Port + "/photos/" + user.Id + ".jpg";
-		List<string> log = ServerLog(() =>
-		{
-			game.Start();
-			game.GuestLogin();
-			game.UntilShown("WebGraphPhoto  texture 4x4");
-		});
-		Assert.Contains(log, l => l.Contains("/photos/" + user.Id + ".jpg"));
-		Assert.True(PlayerPrefs.HasKey("photo_texture_" + user.Id));
-		log = ServerLog(() =>
-		{
-			game.Start();
-			game.GuestLogin();
-			game.UntilShown("WebGraphPhoto  texture 4x4");
-		});
-		Assert.DoesNotContain(log, l => l.Contains("/photos/"));
 	}
 
 	[Fact]
@@ -216,7 +198,7 @@ public class LobbyTests : IDisposable
 	// ---- issue 7 ----
 
 	[Fact]
-	public void ProfileShowsTheUserAndEditPhotoAsksThePhone()
+	public void ProfileShowsTheUserAndEditPhotoUploadsThePhonesPicture()
 	{
 		Enter();
 		game.Do("click InfosButton", "wait 0.5");
@@ -228,18 +210,39 @@ public class LobbyTests : IDisposable
 		Assert.Contains("AchievementDataLabel  \"$" + Chips(Game.Server.MaxPot) + " Chips\"", screen);
 		Assert.Contains("MainPanel/EXPbar  value " + user.Exp + " of 0.." + user.NextExp, screen);
 
+		// no picture on the phone: no camera, and the gallery cancels
 		string output = game.Do("click EditPhotoPanel", "wait 0.2");
 		Assert.Contains("PhotoSelectProxyActivity", output);
 		Assert.Contains("[GA] event LobbyEvent/Cancelled_Upload_Photo_byGallery", output);
+
+		// with one: the choice, then the upload, and the profile button shows it
+		game.Picture(3);
+		game.Do("click EditPhotoPanel", "wait 0.2", "click TakePhoto");
+		Assert.Contains("\"Uploading...\"", game.Do("wait 0.001", "show"));
+		game.UntilShown("Edit successful!");
+		Assert.Contains("InfosButton/WebGraphPhoto  texture 3x3", game.Show());
+		Assert.Equal(user.Photo, PlayerPrefs.GetString("photo_url_" + user.Id));
 		game.Do("click InfosPanel(Clone)/MainPanel/BackButton", "wait 0.5");
 		Assert.DoesNotContain("InfosPanel", game.Show());
 
-		// the phone's answer with an uploaded photo
-		string url = "http://127.0.0.1:" + Game.Server.Port + "/photos/new.png";
-		GameObject.Find("LobbyScene").SendMessage("SelectPhotoResult", url);
+		// the same from Settings
+		game.Picture(5);
+		game.Do("click GameSettingButton", "wait 1", "click PhotoFields/FieldsButton", "wait 0.2", "click Gallery");
 		game.UntilShown("Edit successful!");
-		Assert.Contains("InfosButton/WebGraphPhoto  texture 4x4", game.Show());
-		Assert.Equal(url, PlayerPrefs.GetString("photo_url_" + user.Id));
+		Assert.Contains("InfosButton/WebGraphPhoto  texture 5x5", game.Show());
+
+		// another phone fetches it once from session_status's URL, then keeps it
+		Environment.SetEnvironmentVariable("PLAYERPREFS", System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid() + ".json"));
+		for (int i = 0; i < 2; i++)
+		{
+			List<string> log = ServerLog(() =>
+			{
+				game.Start();
+				game.GuestLogin();
+				game.UntilShown("InfosButton/WebGraphPhoto  texture 5x5");
+			});
+			Assert.Equal(i == 0, log.Exists(l => l.Contains(user.Photo)));
+		}
 	}
 
 	[Fact]
