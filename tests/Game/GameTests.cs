@@ -27,17 +27,15 @@ public class GameTests
 		return Regex.Matches(game.Show(), "TicketNum_(\\d+) ").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
 	}
 
-	// another user, on a second device, joins the table the test's user waits at, with one ticket
-	static User Seat()
+	// another user, on a second device, joins the table the test's user waits at, with one ticket (and stays while connected)
+	static TcpClient Seat()
 	{
-		using (TcpClient tcp = new TcpClient("127.0.0.1", Game.Server.Port + 1))
-		using (StreamReader reader = new StreamReader(tcp.GetStream()))
-		{
-			byte[] lines = System.Text.Encoding.UTF8.GetBytes("0fb_connect [\"" + Guid.NewGuid() + "\"]\0" + "1conditionJoin [\"1\",\"500\"]\0");
-			tcp.GetStream().Write(lines, 0, lines.Length);
-			while (!reader.ReadLine().StartsWith("conditionJoin")) { }
-		}
-		return Game.Server.Users().Last();
+		TcpClient tcp = new TcpClient("127.0.0.1", Game.Server.Port + 1);
+		StreamReader reader = new StreamReader(tcp.GetStream());
+		byte[] lines = System.Text.Encoding.UTF8.GetBytes("0fb_connect [\"" + Guid.NewGuid() + "\"]\0" + "1conditionJoin [\"1\",\"500\"]\0");
+		tcp.GetStream().Write(lines, 0, lines.Length);
+		while (!reader.ReadLine().StartsWith("conditionJoin")) { }
+		return tcp;
 	}
 
 	static T Get<T>(string name) where T : Component
@@ -164,7 +162,8 @@ public class GameTests
 		{
 			PlayTests.Join(game, 2);
 			PlayTests.Sent(game, "conditionJoin");
-			User other = Seat();
+			using TcpClient seat = Seat();
+			User other = Game.Server.Users().Last();
 			game.UntilShown("GamePanel/TicketIndexLabel");
 			game.Do("press Player_0");
 			string screen = game.Show();
