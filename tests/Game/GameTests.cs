@@ -27,14 +27,24 @@ public class GameTests
 		return Regex.Matches(game.Show(), "TicketNum_(\\d+) ").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
 	}
 
-	// another user, on a second device, joins the table the test's user waits at, with one ticket (and stays while connected)
+	// another user, on a second device, uploads a 7x7 photo as its phone does and joins the table the test's user
+	// waits at, with one ticket (and stays while connected)
 	static TcpClient Seat()
 	{
 		TcpClient tcp = new TcpClient("127.0.0.1", Game.Server.Port + 1);
 		StreamReader reader = new StreamReader(tcp.GetStream());
-		byte[] lines = System.Text.Encoding.UTF8.GetBytes("0fb_connect [\"" + Guid.NewGuid() + "\"]\0" + "1conditionJoin [\"1\",\"500\"]\0");
-		tcp.GetStream().Write(lines, 0, lines.Length);
-		while (!reader.ReadLine().StartsWith("conditionJoin")) { }
+		Func<string, string> send = line =>
+		{
+			byte[] bytes = System.Text.Encoding.UTF8.GetBytes("0" + line + "\0");
+			tcp.GetStream().Write(bytes, 0, bytes.Length);
+			string key = line.Split(' ')[0], answer;
+			while (!(answer = reader.ReadLine()).StartsWith(key)) { }
+			return answer;
+		};
+		string session = Regex.Match(send("fb_connect [\"" + Guid.NewGuid() + "\"]"), "\"1\",\"([^\"]+)\"").Groups[1].Value;
+		using (var http = new System.Net.Http.HttpClient())
+			http.PostAsync("http://india.server.example/big/upload_photo.php?session=" + session, new System.Net.Http.ByteArrayContent(GameServer.Png(7, 7, 7))).Result.EnsureSuccessStatusCode();
+		send("conditionJoin [\"1\",\"500\"]");
 		return tcp;
 	}
 
@@ -174,11 +184,13 @@ public class GameTests
 			Assert.Contains("InfoPopPanel/TopLine  \"\"  sprite pic_menu_01", screen);
 			game.Do("release");
 			Assert.DoesNotContain("InfoPopPanel", game.Show());
+			game.UntilShown("InfoScrollPanel/Player_1  texture 7x7");
 			game.Do("press InfoScrollPanel/Player_1");
 			screen = game.Show();
 			Assert.Contains("InfoPopPanel/NickName  \"" + other.Nickname + "\"", screen);
 			Assert.Contains("InfoPopPanel/Money  \"Chips:9500\"", screen);
 			Assert.Contains("InfoPopPanel/TickNum  \"Ticket Count:1\"", screen);
+			Assert.Contains("InfoPopPanel/PlayerImg  texture 7x7", screen);
 			game.Do("release");
 			Assert.DoesNotContain("InfoPopPanel", game.Show());
 		}

@@ -237,8 +237,8 @@ public class LobbyTests : IDisposable
 		// the same from Settings
 		game.Picture(5);
 		game.Do("click GameSettingButton", "wait 1", "click PhotoFields/FieldsButton", "wait 0.2", "click Gallery");
-		game.UntilShown("Edit successful!");
-		Assert.Contains("InfosButton/WebGraphPhoto  texture 5x5", game.Show());
+		game.UntilShown("InfosButton/WebGraphPhoto  texture 5x5");
+		Assert.Contains("Edit successful!", game.Show());
 
 		// another phone fetches it once from session_status's URL, then keeps it
 		Environment.SetEnvironmentVariable("PLAYERPREFS", System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid() + ".json"));
