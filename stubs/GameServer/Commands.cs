@@ -303,14 +303,9 @@ namespace GameServerStandIn
 			Reply(s, "getFBLikeBonus", Arr(bonus));
 		}
 
-		// each prize's winners, most wins first: {"EarlyFive": [[id, name, times, photoURL], ...], ...}; [] when nobody won yet
+		// each prize's winners, most wins first: {"EarlyFive": [[id, name, times, photoURL], ...], ...}; an empty list where nobody won yet
 		private void OnLotteryRank(Session s, string[] a)
 		{
-			if (!mUsers.Any(u => u.Wins.Any(w => w > 0)))
-			{
-				Reply(s, "getLotteryRank", "[]");
-				return;
-			}
 			Dictionary<string, object> rank = new Dictionary<string, object>();
 			for (int i = 0; i < PRIZES.Length; i++)
 				rank[PRIZES[i]] = Strings(mUsers.Where(u => u.Wins[i] > 0).OrderByDescending(u => u.Wins[i]).Take(20)

@@ -224,10 +224,20 @@ public class LobbyTests : IDisposable
 		Assert.Contains("PhotoSelectProxyActivity", output);
 		Assert.Contains("[GA] event LobbyEvent/Cancelled_Upload_Photo_byGallery", output);
 
-		// with one: the choice, then the upload, and the profile button shows it
+		// with one: the choice answers "start" (the server holds the upload meanwhile), then the upload, and the profile button shows it
 		game.Picture(3);
-		game.Do("click EditPhotoPanel", "wait 0.2", "click TakePhoto");
-		Assert.Contains("\"Uploading...\"", game.Do("wait 0.001", "show"));
+		System.Threading.ManualResetEventSlim upload = new System.Threading.ManualResetEventSlim();
+		Game.Server.Log = l => { if (l.Contains("upload_photo.php")) upload.Wait(10000); };
+		try
+		{
+			game.Do("click EditPhotoPanel", "wait 0.2", "click TakePhoto", "wait 0.1");
+			Assert.Contains("\"Uploading...\"", game.Show());
+		}
+		finally
+		{
+			Game.Server.Log = l => { };
+			upload.Set();
+		}
 		game.UntilShown("Edit successful!");
 		Assert.Contains("InfosButton/WebGraphPhoto  texture 3x3", game.Show());
 		Assert.Equal(user.Photo, PlayerPrefs.GetString("photo_url_" + user.Id));
@@ -357,13 +367,16 @@ public class LobbyTests : IDisposable
 	}
 
 	[Fact]
-	public void RanksWithoutWinnersSayServerNoData()
+	public void RanksWithoutWinnersOpenEmptyAndTheLobbyGoesOn()
 	{
 		foreach (User u in Game.Server.Users())
 			u.Wins = new int[6];
 		Enter();
 		game.Do("click RankButton");
-		game.UntilShown("Server No Data...");
+		game.UntilShown("TitleWonLabel  \"Hands Won\"");
+		Assert.DoesNotContain("WeeklyRankItem", game.Show());
+		game.Do("click RankPanel(Clone)/MainPanel/BackButton", "wait 0.5", "click Ticket1", "wait 0.5");
+		Assert.Contains("Ticket Cost", game.Show());
 	}
 
 	[Fact]
