@@ -92,6 +92,7 @@ public class BroadCastScript : MonoBehaviour {
 		set
 		{
 			labelColor = value;
+			Msg.Color = labelColor;
 		}
 	}
 }

@@ -124,6 +124,8 @@ public class GameTests
 			game.Do("click TopLine", "wait 0.5");
 			Assert.Contains("AvatarMsgDescriptLabel  \"Ticket 1 has no Top Line.\"", game.Show());
 			Assert.DoesNotContain("(disabled)", game.Show());
+			game.Do("wait 6.5", "click TopLine", "wait 0.5");	// the next message after one faded out is seen
+			Assert.Equal(1f, Get<dfLabel>("AvatarMsgNickLabel").Opacity);
 
 			game.Until(() => Ticket(game).Intersect(Drawn(game)).Count() >= 5, 40);
 			game.Do("click EarlyFive", "wait 1");
@@ -193,6 +195,28 @@ public class GameTests
 			Assert.Contains("InfoPopPanel/PlayerImg  texture 7x7", screen);
 			game.Do("release");
 			Assert.DoesNotContain("InfoPopPanel", game.Show());
+		}
+	}
+
+	[Fact]
+	public void MyKeptPhotoAsTheLastPlayerReachesTheBroadcasts()
+	{
+		using (Game game = new Game())
+		{
+			game.Do("click FBLogin");
+			game.Until(() => Application.loadedLevelName == "LobbyScene", 20);
+			Game.Server.FindUser(BaseCamp.Instance.UserID).Photo = "http://127.0.0.1:" + Game.Server.Port + "/photos/me.png";
+			game.Start();
+			PlayTests.Press(game, "Ticket1", "Ticket Cost");
+			game.UntilShown("InfosButton/WebGraphPhoto  texture 4x4");
+			Game.Server.WaitSeconds = 8;
+			using TcpClient seat = Seat();
+			game.Do("click m_Confirm");
+			game.UntilShown("GamePanel/TicketIndexLabel", 20);
+			game.Do("wait 5");
+			Game.Server.Send("gBrocastMsg", "[\"Me!\",\"1\"]");
+			game.UntilShown("BroadCastMsg(Clone)/PlayerImage  texture 4x4");
+			Assert.DoesNotContain("Exception", game.Output);
 		}
 	}
 

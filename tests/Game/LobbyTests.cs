@@ -87,6 +87,28 @@ public class LobbyTests : IDisposable
 		Assert.Contains("InfosButton/EXPbar  value " + user.Exp + " of 0.." + user.NextExp, screen);
 		Assert.Contains("DefaultGraphPhoto  sprite " + new[] { "m1", "m2", "m3", "m4", "f1", "f2", "f3", "f4" }[user.Avatar - 1], screen);
 		Assert.Contains("[Audio] play GameMix", game.Output);
+
+		// the shine goes on from a point short of its corner by less than a step on each axis
+		dfPanel target = new GameObject("Target").AddComponent<dfPanel>();
+		target.Size = new Vector2(100, 50);
+		dfPanel panel = new GameObject("Shine").AddComponent<dfPanel>();
+		panel.RelativePosition = new Vector3(97.6f, -2.4f, 0);
+		ShineEffect shine = panel.gameObject.AddComponent<ShineEffect>();
+		shine.dfCornerTarget = target;
+		shine.dfShineEffect = panel;
+		shine.dfShineObject = new GameObject("Sprite").AddComponent<dfSprite>();
+		game.Do("wait 0.5");
+		Assert.True(panel.RelativePosition.y > 10);
+
+		// music, effects and voices muted last time stay muted
+		foreach (string kind in new[] { "Music", "Effect", "Voice" })
+			PlayerPrefs.SetInt(kind + "Mute", 1);
+		game.Start();
+		game.GuestLogin();
+		game.Do("wait 1", "click Ticket1", "wait 0.3");
+		Assert.Matches("play GameMix volume [0-9.]+ muted", game.Output);
+		Assert.Matches("play play01ticket volume [0-9.]+ muted", game.Output);
+		Assert.Matches("play lobbyclick2 volume [0-9.]+ muted", game.Output);
 	}
 
 	[Fact]
@@ -262,6 +284,18 @@ public class LobbyTests : IDisposable
 			});
 			Assert.Equal(i == 0, log.Exists(l => l.Contains(user.Photo)));
 		}
+		// changed elsewhere, each new photo is fetched
+		for (int i = 0; i < 2; i++)
+		{
+			user.Photo = "http://127.0.0.1:" + Game.Server.Port + "/photos/changed" + i + ".png";
+			List<string> log = ServerLog(() =>
+			{
+				game.Start();
+				game.GuestLogin();
+				game.UntilShown("InfosButton/WebGraphPhoto  texture 4x4");
+			});
+			Assert.Contains(log, l => l.Contains(user.Photo));
+		}
 	}
 
 	[Fact]
@@ -298,7 +332,7 @@ public class LobbyTests : IDisposable
 		Assert.Contains("Checkbox  [ ] \"Version " + Platform.AppVersion + "\"", game.Show());
 
 		string output = game.Do("click ReportTab", "wait 0.2");
-		Assert.Contains("report_new.php?", output);
+		Assert.Contains("\"https://india.ixvirex.example/mobile/report_new.php?", output);
 		Assert.Contains("PSKEY=" + BaseCamp.Instance.SessionKey, output);
 		Assert.Contains("device=" + Platform.DeviceUUID, output);
 		game.Do("click GameSettingsPanel(Clone)/MainPanel/BackButton", "wait 0.5");

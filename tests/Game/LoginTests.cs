@@ -84,6 +84,10 @@ public class LoginTests
 			Assert.Equal(user.Chips, BaseCamp.Instance.GameChips);
 			Assert.Equal(user.Level, BaseCamp.Instance.UserLevel);
 			Assert.Equal(user.Exp, BaseCamp.Instance.UserExperience);
+			// a second BaseCamp (as a scene's own would be) that is destroyed leaves the app's one
+			BaseCamp live = BaseCamp.Instance;
+			UnityEngine.Object.DestroyImmediate(new GameObject("SocketBaseCamp").AddComponent<BaseCamp>().gameObject);
+			Assert.Same(live, BaseCamp.Instance);
 
 			game.Start();
 			Assert.Contains("GuestID  \"ID:" + user.Id + "\"", game.Show());

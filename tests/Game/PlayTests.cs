@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using GameServerStandIn;
 using UnityEngine;
 using Xunit;
@@ -92,6 +93,11 @@ public class PlayTests
 			game.UntilShown("GamePanel/TicketIndexLabel");
 			Sent(game, "gReady [\"1\"]");
 			Assert.True(!game.Show().Contains("LobbyScene"), game.Show());
+			// the lobby's handlers left the base camp and the dialog manager with it
+			foreach (object owner in new object[] { BaseCamp.Instance, DialogManager.Instance })
+				foreach (FieldInfo e in owner.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+					if (e.GetValue(owner) is Action<bool> handlers)
+						Assert.All(handlers.GetInvocationList(), h => Assert.True((UnityEngine.Object) h.Target));
 		}
 	}
 
@@ -143,6 +149,7 @@ public class PlayTests
 				game.UntilShown("ChipsFallDialogPanel(Clone)/MessageText");
 				Sent(game, "go_lobby [\"0\",\"500\",\"1\"]");
 				Sent(game, "conditionJoin [\"2\",\"500\"]");
+				Game.Server.Send("sJS2", "[\"2\",\"500\"]");	// no queue panel to tell
 				game.Until(() => GameObject.Find("GameMain") != null && GameObject.Find("LobbyScene") == null, 20);
 				game.UntilShown("\"Ticket 1/2\"");
 				Assert.DoesNotContain("Exception", game.Output);

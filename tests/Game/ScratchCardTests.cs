@@ -118,6 +118,20 @@ public class ScratchCardTests
 			Assert.Equal(6, amounts.Length);
 			Assert.Equal(3, amounts.Count(a => a == u.ScratchPrizes.Values.Single().ToString()));
 			Assert.Equal(1, u.ScratchCards);
+
+			// a finger held left of the card cuts no hole in its mask
+			MaskCamera mask = GameObject.Find("MaskCamera").GetComponent<MaskCamera>();
+			mask.CanvasRect = new Rect(256, 104, 768, 512);
+			mask.NowInput = true;
+			StandInPlayer.SetMouse(new Vector3(100, 300, 0));
+			game.Do("wait 0.1");
+			mask.NowInput = false;
+			RenderTexture rt = mask.camera.targetTexture;
+			Texture2D pixels = new Texture2D(rt.width, rt.height);
+			RenderTexture.active = rt;
+			pixels.ReadPixels(new Rect(0, 0, rt.width, rt.height), 0, 0);
+			RenderTexture.active = null;
+			Assert.DoesNotContain(pixels.GetPixels(0, 0, rt.width, rt.height), c => c.a > 0);
 		}
 	}
 
@@ -150,7 +164,11 @@ public class ScratchCardTests
 			int[] wins = Enumerable.Range(1, 6).Where(i => amounts[i - 1] == prize.ToString()).ToArray();
 			int other = Enumerable.Range(1, 6).First(i => !wins.Contains(i));
 
-			game.Do("drag Reward" + other, "drag Reward" + wins[0], "drag Reward" + wins[1], "wait 0.2");
+			game.Do("drag Reward" + other);
+			var picture = typeof(ScratchLogic).GetField("mTex2d", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+			Texture2D stroke = (Texture2D) picture.GetValue(GameObject.Find("ScratchCanvas").GetComponent<ScratchLogic>());
+			game.Do("drag Reward" + wins[0], "drag Reward" + wins[1], "wait 0.2");
+			Assert.False(stroke);	// each stroke's picture replaces the last one's
 			Assert.True(GameObject.Find("Reward" + wins[1]).GetComponent<RewardCheckScript>().IsGetReward);
 			Assert.False(GameObject.Find("Reward" + wins[2]).GetComponent<RewardCheckScript>().IsGetReward);
 			Assert.DoesNotContain("PrizeAnimation/Prize", game.Show());

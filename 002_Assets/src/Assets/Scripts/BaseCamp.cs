@@ -246,6 +246,8 @@ public class BaseCamp : MonoBehaviour
 
     void OnDestroy()
     {
+        if (instance != this)
+        { return; }
         IS_SHUTTING_DOWN = true;
         instance = null;
         mSocketDispatcher.Clear();

@@ -288,6 +288,7 @@ public class GameStateManager : MonoBehaviour {
 		//array[1] : avatar message
 		if(msgTween == null){
 			AvatarMsgNickLabel.IsVisible = true;
+			AvatarMsgNickLabel.Opacity = 1;
 			AvatarMsgNickLabel.Text = _strArr[0];
 			AvatarMsgDescriptLabel.Text = _strArr[1];
 			msgTween = AvatarMsgNickLabel.TweenProperty<Vector2>("Size").SetStartValue(new Vector2(0,0)).SetEndValue(new Vector2(310,64)).SetEasing(TweenEasingFunctions.EaseOutExpo).SetDuration(0.3f).Play().OnCompleted(vAvatarMsgShow);

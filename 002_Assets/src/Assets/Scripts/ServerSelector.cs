@@ -170,7 +170,7 @@ public class ServerSelector : MonoBehaviour
 
     private void OnLocationBtnMouseDown(dfControl control, dfMouseEventArgs mouseEvent)
     {
-        if (SelectServer != null)
+        if (SelectLocation != null)
         {
             mLocationName = control.name.ToLower();
             UpdateConnectText();

@@ -159,6 +159,7 @@ public class LobbyMain : MonoBehaviour
             {
                 yield break;
             }
+            PlayerPrefs.SetString("photo_url_" + baseCamp.UserID, baseCamp.UserSnapshot);
             PlayerPrefs.SetString("photo_texture_" + baseCamp.UserID, Convert.ToBase64String(rerquest.bytes));
             Texture2D _photoTexture = rerquest.texture;
             baseCamp.UserPhoto = _photoTexture;
@@ -449,6 +450,8 @@ public class LobbyMain : MonoBehaviour
     {
         MiddlePanel.QueueTime = -1;
         baseCamp.OnDialogPanelShow -= BottomPanel.ClosePurchasePage;
+        baseCamp.OnDialogPanelShow -= MiddlePanel.CloseQueuePanel;
+        DialogManager.Instance.EnableButtonEventHandler -= vEnableButtonHandler;
         vLobbyDestroy();
     }
 

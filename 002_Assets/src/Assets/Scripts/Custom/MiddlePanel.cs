@@ -286,7 +286,9 @@ public class MiddlePanel : MonoBehaviour {
 	}
 
 	public void OnSJS2 (int _playersTicket, int _totalTickets) {
-		queuePanel.OnSJS2 (_playersTicket, _totalTickets);
+		if (queuePanel != null) {
+			queuePanel.OnSJS2 (_playersTicket, _totalTickets);
+		}
 	}
 
 	public int QueueTime {

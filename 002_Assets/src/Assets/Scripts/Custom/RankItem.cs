@@ -38,6 +38,7 @@ public class WeeklyRankItem : MonoBehaviour, IDFVirtualScrollingTile {
 			rankLabel.Text = rankVO.Rank.ToString ();
 		} else {
 			rankSprite.SpriteName = "pic_rank_0" + rankVO.Rank.ToString ();
+			rankLabel.Text = string.Empty;
 		}
 
 		nickNameLabel.Text = rankVO.PlayerName;
@@ -55,6 +56,7 @@ public class WeeklyRankItem : MonoBehaviour, IDFVirtualScrollingTile {
 
 	private void OnPhotoLoading () {
 		if (rankVO.DefaultPhoto.Length > 0) {
+			defaultPhotoSprite.IsVisible = true;
 			defaultPhotoSprite.SpriteName = rankVO.DefaultPhoto;
 		} else if (rankVO.PhotoTexture == null) {
 			StartCoroutine (PlayerGraphSetting (index));

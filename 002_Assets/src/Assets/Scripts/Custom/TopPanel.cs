@@ -93,15 +93,19 @@ public class TopPanel : MonoBehaviour {
 		FunnelManager.Instance.GA_EventTracking (GA.EVENT_LOBBY, GA.LOBBYACTION_OPEN_LOBBYSETTING);
 	}
 
-	private void OnDestory () {
-		inviteCodePanel.OffInviteCode -= vOffInviteCodePanel;
-		inviteCodePanel.OnSendInviteCode -= vOnSendInviteCode;
+	private void OnDestroy () {
+		if (inviteCodePanel != null) {
+			inviteCodePanel.OffInviteCode -= vOffInviteCodePanel;
+			inviteCodePanel.OnSendInviteCode -= vOnSendInviteCode;
+		}
 		inviteCodePanel = null;
 
-		gameSettingsPanel.OffGameSettings -= vOffGameSettings;
-		gameSettingsPanel.OnEditNick -= vOnEditNickName;
-		gameSettingsPanel.OnNotificationSetting -= vOnNotificationSetting;
-		gameSettingsPanel.OnVibrationSetting -= vOnVibrationSettings;
+		if (gameSettingsPanel != null) {
+			gameSettingsPanel.OffGameSettings -= vOffGameSettings;
+			gameSettingsPanel.OnEditNick -= vOnEditNickName;
+			gameSettingsPanel.OnNotificationSetting -= vOnNotificationSetting;
+			gameSettingsPanel.OnVibrationSetting -= vOnVibrationSettings;
+		}
 		gameSettingsPanel = null;
 	}
 

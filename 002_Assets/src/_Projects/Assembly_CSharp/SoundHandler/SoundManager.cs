@@ -218,6 +218,7 @@ public class SoundManager : MonoBehaviour
         musicMute = (PlayerPrefs.HasKey(SoundTypeEnum.Music + "Mute") 
                     ? (PlayerPrefs.GetInt(SoundTypeEnum.Music + "Mute") == 1) 
                     ? 1 : 0 : 0) != 0;
+        music.mute = musicMute;
 
         effectMute = (PlayerPrefs.HasKey(SoundTypeEnum.Effect + "Mute") 
                     ? (PlayerPrefs.GetInt(SoundTypeEnum.Effect + "Mute") == 1) 
@@ -233,6 +234,7 @@ public class SoundManager : MonoBehaviour
         AudioSource source = _list.Find(c => { return !c.isPlaying; });
         if (source == null) {
             source = gameObject.AddComponent<AudioSource>();
+            source.mute = (_type == SoundTypeEnum.Voice) ? voiceMute : effectMute;
             _list.Add(source);
         }
         source.clip = (AudioClip)Resources.Load(_path, typeof(AudioClip));

@@ -99,7 +99,7 @@ internal static class IxvirexMiscAndroid
                     this.mEnc,
                     this.mAndroidId,
                     ad_id,
-                    UnityEngine.Random.Range(0, 10000)
+                    new System.Random().Next(0, 10000)
                 );
                 
                 AndroidJavaObject conn = new AndroidJavaObject("java.net.URL", strUrl).Call<AndroidJavaObject>("openConnection");

@@ -162,7 +162,15 @@ public class PlayerInfoManager : MonoBehaviour
                 PlayerList[mPlayerPhotoDownloadIndex].TargetTexture = BaseCamp.Instance.UserPhoto;
                 PlayerList[mPlayerPhotoDownloadIndex].DefaultImage = string.Empty;
                 mPlayerPhotoDownloadIndex++;
-                StartCoroutine(PhotoSetThread());
+                if (mPlayerPhotoDownloadIndex < PlayerPhotoList.Count)
+                {
+                    StartCoroutine(PhotoSetThread());
+                }
+                else
+                {
+                    GameMain.PlayerImageData = PlayerList.ConvertAll(_player => _player.TargetTexture);
+                    GameMain.PlayerImageDefaultData = PlayerList.ConvertAll(_player => _player.DefaultImage);
+                }
                 yield break;
             }
         }

@@ -522,7 +522,7 @@ public class GameSettings : MonoBehaviour
 	
 	private void vReportSettings()
 	{
-		string _prefix_str = "http://india.ixvirex.example/mobile/report_new.php";
+		string _prefix_str = "https://india.ixvirex.example/mobile/report_new.php";
 		report_url     = string.Format("{0}?game={1}&client_ver={2}&os={3}&dev={4}&PSKEY={5}&appid={6}&device={7}&lang={8}&rand={9}", _prefix_str, "41", Platform.AppVersion, "Android", Ixvirex.Networking.NetworkManager.Instance.NeedDrt, BaseCamp.Instance.SessionKey, Platform.AppBundleID, Platform.DeviceUUID, "en_US", Convert.ToInt32(UnityEngine.Random.Range(0f, 1f) * 100000));
 	}
 	

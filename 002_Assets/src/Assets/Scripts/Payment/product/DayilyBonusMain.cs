@@ -344,7 +344,7 @@ public class DayilyBonusMain : MonoBehaviour {
 
 	string vTransNumber(int _value)
 	{
-		string[] _parameter = _value.ToString("N").Split(".".ToCharArray());
+		string[] _parameter = _value.ToString("N", System.Globalization.CultureInfo.InvariantCulture).Split(".".ToCharArray());
 		string _result = _parameter[0];
 
 		return _result;

@@ -439,6 +439,10 @@ public class ScratchLogic : MonoBehaviour
 				//Filling "tex" with the pixels from newRT
 				tex.ReadPixels (new Rect (0f, 0f, width, height), 0, 0);
 				tex.Apply ();
+				//上一筆的圖(封面圖仍在 sprite 上)
+				if (mTex2d != mScratchSprite.sprite.texture) {
+						Destroy (mTex2d);
+				}
 				mTex2d = tex;
 
 				mTex2d.Apply();

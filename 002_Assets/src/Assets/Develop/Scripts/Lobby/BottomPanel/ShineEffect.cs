@@ -81,7 +81,7 @@ public class ShineEffect : MonoBehaviour {
 	//切換角落閃亮
 	private IEnumerator vShineEffect_moveinCorner(Vector2 _since, Vector2 _target, int _index) {
 		float _spd = 2.5F;		//數值大播放越快
-		float _turnCheck = _spd+0.5F;
+		float _turnCheck = _spd*1.5F;	//大於 _spd*√2: 未到達前總有一軸在移動
 		
 		while (Vector2.Distance(_since, _target) > _turnCheck) {
 			yield return null;

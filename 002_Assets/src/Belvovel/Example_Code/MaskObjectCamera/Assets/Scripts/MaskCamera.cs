@@ -39,8 +39,6 @@ public class MaskCamera : MonoBehaviour
 
 		Vector2 mousePosition = camera.ScreenToWorldPoint(Input.mousePosition);
 
-		mNewHolePosition = mousePosition;
-
 		if(mScratchRect.Contains(mousePosition))
 		{			
 			mNewHolePosition = new Vector2((Screen.width/mScratchRect.width) * (mousePosition.x - mScratchRect.xMin), (Screen.height/mScratchRect.height) * (mousePosition.y - mScratchRect.yMin));

@@ -54,7 +54,7 @@ public class SimpleDialog : MonoBehaviour
 	public void AutoCloseForSeconds(float _sec)
 	{
 		StopCoroutine("vAutoCloseForSeconds");
-		StartCoroutine( vAutoCloseForSeconds( _sec ) );
+		StartCoroutine( "vAutoCloseForSeconds", _sec );
 	}
 	
 	/// <summary>

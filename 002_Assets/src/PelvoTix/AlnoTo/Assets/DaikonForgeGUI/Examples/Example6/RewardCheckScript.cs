@@ -26,7 +26,7 @@ public class RewardCheckScript : MonoBehaviour
 		InitVar();
 	}
 	
-	private void OnDestory()
+	private void OnDestroy()
 	{
 		maxTime = 0;
 
