@@ -161,6 +161,27 @@ public class NetworkManagerTests : IDisposable
 	}
 
 	[Fact]
+	public void AHostThatStaysUnreachableEndsTheReconnectAfterItsRetries()
+	{
+		NetworkManager.Instance.Connect("K", "127.0.0.1", mHost.Port);
+		Assert.Equal("connected", mCallback.Next());
+		mHost.Accepted.Take();
+		mHost.Send("!setRC RC123 15");
+		Thread.Sleep(100);
+		mHost.Drop();
+		mHost.Dispose();
+		Thread.Sleep(100);
+		NetworkManager.Instance.WriteSocket("lost");
+		NetworkManager.Instance.WriteSocket("lost");
+
+		Assert.Equal("reconnecting", mCallback.Next());
+		Assert.Equal("disconnect Reconnect", mCallback.Next());
+		Thread.Sleep(300);
+		Assert.Empty(mCallback.Events);
+		Assert.Equal(ConnectionState.Disconnected, NetworkManager.Instance.ConnectionStatus);
+	}
+
+	[Fact]
 	public void FailuresAreReportedWithTheirReason()
 	{
 		using (LoopbackHttp http = new LoopbackHttp("[\"127.0.0.1\"]"))

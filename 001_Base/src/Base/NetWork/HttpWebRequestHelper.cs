@@ -47,10 +47,11 @@ namespace Ixvirex.Networking
 		{
 			HttpWebRequestHelper target = param as HttpWebRequestHelper;
 			HttpWebRequest request = target.mHttpWebRequest;
+			HttpWebResponse response = null;
 			
 			try
 			{
-				HttpWebResponse response = request.GetResponse() as HttpWebResponse;
+				response = request.GetResponse() as HttpWebResponse;
 				Stream readStream = response.GetResponseStream();
 				
 				target.mCallback.DidReceiveResponse(request, response);
@@ -71,6 +72,13 @@ namespace Ixvirex.Networking
 			catch (Exception exception)
 			{
 				target.mCallback.DidConnectFail(request, exception);
+			}
+			finally
+			{
+				if (response != null)
+				{
+					response.Close();
+				}
 			}
 		}
 

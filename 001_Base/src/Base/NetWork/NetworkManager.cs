@@ -319,6 +319,7 @@ namespace Ixvirex.Networking
 		
 		public void Disconnect()
 		{
+			mReconnectTimer.Change(Timeout.Infinite, Timeout.Infinite);
 			EndConnection(3, false);
 		}
 		
@@ -353,7 +354,7 @@ namespace Ixvirex.Networking
 			
 			mSocketSendSerial = 0;
 			mReconnetSeq = 0;
-			mReconnectMaxTime = 0;
+			mReconnectMaxTime = RECONNECT_DEFAULT_MAX_TIME;
 			
 			mNeedDrt = 0;
 			mCanReconnect = false;
@@ -389,7 +390,7 @@ namespace Ixvirex.Networking
 				mSocket = new GSSocket(client);
 				mSocket.Connect(param.Host, param.Port, mSocketCallback, 1500);
 			}
-			else if (mRCKey.Length > 0)
+			else if (mRCKey.Length > 0 && mReconnectRetry < RECONNECT_MAX_RETRY)
 			{
 				mConnectionState = ConnectionState.Reconnecting;
 				mReconnectRetry++;
