@@ -88,6 +88,7 @@ public class GameStateManager : MonoBehaviour {
 
 	void vOnMouseStart(dfControl _dfControl, dfMouseEventArgs _args){
 		dragStart = _args.Position;
+		GameStatePanel.MouseUp -= vOnMoveEnd;
 		GameStatePanel.MouseUp += vOnMoveEnd;
 	}
 

@@ -88,7 +88,7 @@ public class ServerSelector : MonoBehaviour
             HideSelectorView();
             ShowSelectorView();
 
-            if (SelectLocation != null)
+            if (SelectServer != null)
             {
                 mServerName = mCustomInput.Text.ToLower();
                 UpdateConnectText();
@@ -99,6 +99,9 @@ public class ServerSelector : MonoBehaviour
 
     private void CheckStepIsRight(string keyType)
     {
+        if (mIsDebugModel)
+        { return; }
+
         if (!mIsStartEnter)
         {
             mIsStartEnter = true;
@@ -180,7 +183,7 @@ public class ServerSelector : MonoBehaviour
 
     private void OnSeverBtnMouseDown(dfControl control, dfMouseEventArgs mouseEvent)
     {
-        if (SelectLocation != null)
+        if (SelectServer != null)
         {
             //近ってうったら lower にする  全部小文字しか使えない
             mServerName = control.name.ToLower();

@@ -68,7 +68,7 @@ public class CommandDialogManager : MonoBehaviour
 		case DialogType.RichText:
 			m_RichTextBtnType.IsVisible = true;
 			RichtextDialog richtextDIalog = m_RichTextBtnType.GetComponent<RichtextDialog>();
-			richtextDIalog.Initialize( _title, _msg, "OK", _btn1Action, "Cancel", _btn2Action );
+			richtextDIalog.Initialize( _title, _msg, _btn1Name, _btn1Action, _btn2Name, _btn2Action );
 			richtextDIalog.CloseDialogViewer += this.Delete;
 			SetTweenState( m_RichTextBtnType );
 			BaseCamp.MENU_BUTTON.AddBackQueue(richtextDIalog);

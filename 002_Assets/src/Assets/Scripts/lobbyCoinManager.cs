@@ -90,13 +90,12 @@ public class CoinManager : MonoBehaviour
 		
 		float gap = UnityEngine.Random.RandomRange( -1.6f, 1.6f );
 		
-		if( Mathf.Abs( Mathf.Abs( gap ) - mLastCoinGap ) <= 0.2f )
+		if( Mathf.Abs( gap - mLastCoinGap ) <= 0.2f )
 		{
 			if( gap + 0.2f > 1.6f ) gap -= 0.2f;
 			else gap += 0.2f;
-			
-			mLastCoinGap = gap;
 		}
+		mLastCoinGap = gap;
 		
 		coin.transform.localPosition = new Vector3( gap, 1.5f, -0.6f );
 		CoinControl script = coin.AddComponent<CoinControl>();

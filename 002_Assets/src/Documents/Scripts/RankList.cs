@@ -145,8 +145,8 @@ public class RankList : MonoBehaviour
 		{
 			this.vWonTitle(wonType);
 			this.dfRankList.ScrollToTop();
-			this.StopAllCoroutines();
-			this.StartCoroutine(this.ResetRankVirtual(_rankDataList));
+			this.StopCoroutine("ResetRankVirtual");
+			this.StartCoroutine("ResetRankVirtual", _rankDataList);
 			FunnelManager.Instance.GA_EventTracking(GA.EVENT_LOBBY, _gaFunnel);
 		};
 	}

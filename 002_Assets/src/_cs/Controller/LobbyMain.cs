@@ -157,11 +157,13 @@ public class LobbyMain : MonoBehaviour
             yield return rerquest;
             if (!string.IsNullOrEmpty(rerquest.error))
             {
+                rerquest.Dispose();
                 yield break;
             }
             PlayerPrefs.SetString("photo_url_" + baseCamp.UserID, baseCamp.UserSnapshot);
             PlayerPrefs.SetString("photo_texture_" + baseCamp.UserID, Convert.ToBase64String(rerquest.bytes));
             Texture2D _photoTexture = rerquest.texture;
+            rerquest.Dispose();
             baseCamp.UserPhoto = _photoTexture;
             RefreshInfos();
             

@@ -132,6 +132,7 @@ public class InAppBanner : MonoBehaviour
 				{
 					if (i == mCacheList.Length-1)
 					{
+						PlayerPrefs.DeleteKey(mCacheList[0].ToString());
 						mCacheList[0] = mCacheList[1];
 						mCacheList[1] = mCacheList[2];
 						mCacheList[2] = url;

@@ -247,6 +247,7 @@ public class DialogManager : MonoBehaviour
 
         _confirmDia.Title = _title;
         _confirmDia.Content = _content;
+        _confirmDia.GAFunnel_str = _gaFunnelStr;
         _confirmDia.OffDialog_evt = DialogHide;
           
         _confirmDia.ButtonInteractive(_btn1Name, _action1);

@@ -73,7 +73,8 @@ public class PlayerQueue : MonoBehaviour {
 		set {
 			queueTime = value;
 
-			StartCoroutine (vToGameTimeAnimation ());
+			StopCoroutine ("vToGameTimeAnimation");
+			StartCoroutine ("vToGameTimeAnimation");
 		}
 	}
 

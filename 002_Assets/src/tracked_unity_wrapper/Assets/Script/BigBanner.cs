@@ -162,6 +162,7 @@ public class BigBanner : MonoBehaviour
 		{
 			mLoadBannerWWW = new WWW (BannerURL);
 			yield return mLoadBannerWWW;
+			Destroy(picture);
 			
 			if(!string.IsNullOrEmpty( mLoadBannerWWW.error))
 			{

@@ -138,7 +138,7 @@ public class ScratchLogic : MonoBehaviour
 				Coin = GetComponent<CoinManager>();
 		}
 
-		void OnDestory ()
+		void OnDestroy ()
 		{
 				mPanGesture.PanGestureStart -= OnPanGestureStart;
 				mPanGesture.PanGestureMove -= OnPanGestureMove;

@@ -35,11 +35,17 @@ public class BottomPanel : MonoBehaviour {
 		}
 	}
 	
-	// OnDestory
-	private void OnDestory() {
-		this.infosPanel.OffInfos -= this.vOffInfos;
-		this.getChipsPanel.OffPanel_evt -= this.vOffGetChips;
-		this.rankPanel.OffRank -= this.vOffRank;
+	// OnDestroy
+	private void OnDestroy() {
+		if (this.infosPanel != null) {
+			this.infosPanel.OffInfos -= this.vOffInfos;
+		}
+		if (this.getChipsPanel != null) {
+			this.getChipsPanel.OffPanel_evt -= this.vOffGetChips;
+		}
+		if (this.rankPanel != null) {
+			this.rankPanel.OffRank -= this.vOffRank;
+		}
 	}
 	
 	#region Button Trigger
@@ -122,12 +128,12 @@ public class BottomPanel : MonoBehaviour {
 	private void vOnInfosPanel() {
 		if(this.infosPanel == null) {
 			infosPanel = vAddPrefabPanel("Infos").AddComponent<InfosData>();
+			this.infosPanel.OffInfos += this.vOffInfos;
 		} else {
 			this.infosPanel.Show();
 		}
 		
 		EnableButtonStatus(2);
-		this.infosPanel.OffInfos += this.vOffInfos;
 	}
 	
 	private void vOffInfos() {

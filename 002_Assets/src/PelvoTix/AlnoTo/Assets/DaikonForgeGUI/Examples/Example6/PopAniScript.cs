@@ -79,6 +79,8 @@ public class PopAniScript : MonoBehaviour
 		mScaleTween2.Stop();
 		mScaleTween2.Rewind();
 
+		rotationCount = 0;
+
 		mAnimation = false;
 	}
 

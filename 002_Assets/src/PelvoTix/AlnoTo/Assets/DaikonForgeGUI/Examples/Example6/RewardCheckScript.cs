@@ -94,7 +94,7 @@ public class RewardCheckScript : MonoBehaviour
 	{			
 		mLabel.Color = new Color32(254, 254, 0, 255);
 		
-		if(maxTime == 1f)
+		if(maxTime >= 1f)
 		{
 			return;
 		}
