@@ -213,7 +213,6 @@ public class GameTests
 			using TcpClient seat = Seat();
 			game.Do("click m_Confirm");
 			game.UntilShown("GamePanel/TicketIndexLabel", 20);
-			game.Do("wait 5");
 			Game.Server.Send("gBrocastMsg", "[\"Me!\",\"1\"]");
 			game.UntilShown("BroadCastMsg(Clone)/PlayerImage  texture 4x4");
 			Assert.DoesNotContain("Exception", game.Output);

@@ -97,8 +97,7 @@ public class LobbyTests : IDisposable
 		shine.dfCornerTarget = target;
 		shine.dfShineEffect = panel;
 		shine.dfShineObject = new GameObject("Sprite").AddComponent<dfSprite>();
-		game.Do("wait 0.5");
-		Assert.True(panel.RelativePosition.y > 10);
+		game.Until(() => panel.RelativePosition.y > 10, 5);
 
 		// music, effects and voices muted last time stay muted
 		foreach (string kind in new[] { "Music", "Effect", "Voice" })
