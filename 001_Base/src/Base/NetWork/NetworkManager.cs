@@ -397,6 +397,13 @@ namespace Ixvirex.Networking
 				
 				Debug.Print(string.Format("Reconnect to {0}, retry = {1}", mServerEndPoint, mReconnectRetry), Debug.LOG_PRIORITY_WARNING);
 				
+				if (mReconnectRetry == 1)
+				{
+					Debug.Print("reconnect countdown start", Debug.LOG_PRIORITY_WARNING);
+					mReconnectTimer.Change(mReconnectMaxTime * 1000, Timeout.Infinite);
+					mCallback.OnStartReconnect();
+				}
+				
 				TcpClient client = new TcpClient();
 				client.LingerState = new LingerOption(true, 0);
 				client.NoDelay = true;
@@ -404,13 +411,6 @@ namespace Ixvirex.Networking
 				client.ReceiveTimeout = 0;
 				mSocket = new GSSocket(client);
 				mSocket.Connect(mServerEndPoint.Address.ToString(), mServerEndPoint.Port, mSocketCallback, 1500);
-				
-				if (mReconnectRetry == 1)
-				{
-					Debug.Print("reconnect countdown start", Debug.LOG_PRIORITY_WARNING);
-					mReconnectTimer.Change(mReconnectMaxTime * 1000, Timeout.Infinite);
-					mCallback.OnStartReconnect();
-				}
 			}
 			else
 			{
