@@ -13,7 +13,7 @@ namespace Ixvirex
 		public const int LOG_PRIORITY_INFO2 = 5;
 		
 		[Conditional("ENABLE_DEBUG_LOG")]
-		internal static void Print(string message, int priority = 1)
+		internal static void Print(string message, int priority = LOG_PRIORITY_DEBUG)
 		{
 			switch (priority)
 			{

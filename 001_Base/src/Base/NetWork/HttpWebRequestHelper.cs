@@ -89,7 +89,7 @@ namespace Ixvirex.Networking
 				
 			}
 			
-			public void DidReceiveData(HttpWebRequest requst, int bytesRead, byte[] data)
+			public void DidReceiveData(HttpWebRequest request, int bytesRead, byte[] data)
 			{
 				
 			}

@@ -42,7 +42,7 @@ namespace Ixvirex.Networking
 				mPingTime = -1;
 			}
 			
-			public void StartKeppAlive()
+			public void StartKeepAlive()
 			{
 				mKeepAliveTimer.Change(0, KEEP_ALIVE_INTERVAL);
 			}
@@ -68,7 +68,7 @@ namespace Ixvirex.Networking
 				lock (mPingQueue)
 				{
 					mPingQueue.Enqueue(Stopwatch.StartNew());
-					Instance.WriteSocket("_ping 0 " + Instance.mReconnetSeq);
+					Instance.WriteSocket("_ping 0 " + Instance.mReconnectSeq);
 				}
 			}
 			
@@ -96,7 +96,7 @@ namespace Ixvirex.Networking
 				}
 			}
 			
-			internal void ServerResponsed()
+			internal void ServerResponded()
 			{
 				if (mPingQueue.Count > 0)
 				{

@@ -17,7 +17,7 @@ namespace Ixvirex.Networking
 				mMemoryStream = new MemoryStream(4096);
 			}
 			
-			public void DidReceiveData(HttpWebRequest requst, int bytesRead, byte[] data)
+			public void DidReceiveData(HttpWebRequest request, int bytesRead, byte[] data)
 			{
 				mMemoryStream.Write(data, 0, bytesRead);
 			}

@@ -38,7 +38,7 @@ namespace Ixvirex.Networking
 				
 				if (Instance.mConnectionState == ConnectionState.Reconnecting && Instance.mRCKey.Length > 0)
 				{
-					Instance.WriteSocket("!RCi " + Instance.mRCKey + " " + Instance.mReconnetSeq);
+					Instance.WriteSocket("!RCi " + Instance.mRCKey + " " + Instance.mReconnectSeq);
 				}
 				else
 				{

@@ -43,7 +43,7 @@ namespace Ixvirex.Networking
 		private readonly StringBuilder mBigKey;
 		
 		private int mReconnectMaxTime;
-		private uint mReconnetSeq;
+		private uint mReconnectSeq;
 		private uint mReconnectRetry;
 		private IPEndPoint mServerEndPoint;
 		
@@ -285,7 +285,7 @@ namespace Ixvirex.Networking
 			}
 		}
 		
-		public void Connect(string k, string a, int p)
+		public void Connect(string key, string host, int port)
 		{
 			if (mConnectionState > 0)
 			{
@@ -305,8 +305,8 @@ namespace Ixvirex.Networking
 					
 					PrepareConnection();
 					
-					mProxyKey.Append(k);
-					mServerParamQueue.Enqueue(new ServerParam(a, p));
+					mProxyKey.Append(key);
+					mServerParamQueue.Enqueue(new ServerParam(host, port));
 					
 					TryConnectToServer();
 				}
@@ -338,7 +338,7 @@ namespace Ixvirex.Networking
 		{
 			if (mSocket != null && mConnectionState == ConnectionState.Connected)
 			{
-				mPingPong.StartKeppAlive();
+				mPingPong.StartKeepAlive();
 				mPingPong.StartPingPong();
 			}
 		}
@@ -353,7 +353,7 @@ namespace Ixvirex.Networking
 			mCountry.Length = 0;
 			
 			mSocketSendSerial = 0;
-			mReconnetSeq = 0;
+			mReconnectSeq = 0;
 			mReconnectMaxTime = RECONNECT_DEFAULT_MAX_TIME;
 			
 			mNeedDrt = 0;
@@ -487,12 +487,12 @@ namespace Ixvirex.Networking
 			JsonReader reader = new JsonReader(ms);
 			object data = reader.Deserialize();
 			
-			object[] x = new object[2];//Port and Port2
-			object y;//PHostX
-			object k;//key
-			object u = 0;//need_drt
-			object d = null;//reconnect enable
-			object o = null;//country
+			object[] ports = new object[2];//Port and Port2
+			object hosts;//PHostX
+			object key;
+			object needDrt = 0;//need_drt
+			object canReconnect = null;//reconnect enable
+			object country = null;
 			
 			if (data.GetType() == typeof(Object[]))
 			{
@@ -503,20 +503,20 @@ namespace Ixvirex.Networking
 					return false;
 				}
 				
-				y = arrayData[0];
-				x[0] = arrayData[1];
-				x[1] = arrayData[2];
-				k = arrayData[3];
-				d = arrayData[4];
+				hosts = arrayData[0];
+				ports[0] = arrayData[1];
+				ports[1] = arrayData[2];
+				key = arrayData[3];
+				canReconnect = arrayData[4];
 				
 				if (arrayData.Length > 5)
 				{
-					u = arrayData[5];
+					needDrt = arrayData[5];
 				}
 				
 				if (arrayData.Length > 6)
 				{
-					o = arrayData[6];
+					country = arrayData[6];
 				}
 			}
 			else
@@ -528,27 +528,27 @@ namespace Ixvirex.Networking
 					return false;
 				}
 				
-				dictionaryData.TryGetValue("PPort", out x[0]);
-				dictionaryData.TryGetValue("PPort2", out x[1]);
-				dictionaryData.TryGetValue("PHostX", out y);
-				dictionaryData.TryGetValue("PKey", out k);
-				dictionaryData.TryGetValue("need_drt", out u);
-				dictionaryData.TryGetValue("enable_proxy_reconnect", out d);
-				dictionaryData.TryGetValue("country", out o);
+				dictionaryData.TryGetValue("PPort", out ports[0]);
+				dictionaryData.TryGetValue("PPort2", out ports[1]);
+				dictionaryData.TryGetValue("PHostX", out hosts);
+				dictionaryData.TryGetValue("PKey", out key);
+				dictionaryData.TryGetValue("need_drt", out needDrt);
+				dictionaryData.TryGetValue("enable_proxy_reconnect", out canReconnect);
+				dictionaryData.TryGetValue("country", out country);
 			}
 			
-			mProxyKey.Append(k);
-			mCountry.Append(o);
-			mNeedDrt = Utility.ConvertToInt32(u, 0);
-			mCanReconnect = Utility.ConvertToBool(d, false);
+			mProxyKey.Append(key);
+			mCountry.Append(country);
+			mNeedDrt = Utility.ConvertToInt32(needDrt, 0);
+			mCanReconnect = Utility.ConvertToBool(canReconnect, false);
 			
-			string[] server = ((string) y).Split(new char[] { ',' });
+			string[] server = ((string) hosts).Split(new char[] { ',' });
 			
-			for (int i = 0; i < x.Length; i++)
+			for (int i = 0; i < ports.Length; i++)
 			{
 				for (int j = 0; j < server.Length; j++)
 				{
-					mServerParamQueue.Enqueue(new ServerParam(server[j], (int) x[i]));
+					mServerParamQueue.Enqueue(new ServerParam(server[j], (int) ports[i]));
 				}
 			}
 			
@@ -629,7 +629,7 @@ namespace Ixvirex.Networking
 			
 			if (key[0] != '!' && key[0] != '_')
 			{
-				mReconnetSeq++;
+				mReconnectSeq++;
 			}
 			
 			if (mSocketCommandDispatcher.TryGetValue(key, out func) && func != null)
@@ -662,7 +662,7 @@ namespace Ixvirex.Networking
 		
 		private void OnSetSequence(string value)
 		{
-			uint.TryParse(value, out mReconnetSeq);
+			uint.TryParse(value, out mReconnectSeq);
 		}
 		
 		private void OnReconnectOk(string value)
@@ -670,19 +670,19 @@ namespace Ixvirex.Networking
 			mReconnectTimer.Change(Timeout.Infinite, Timeout.Infinite);
 			NetworkManager.Instance.mReconnectRetry = 0;
 			NetworkManager.Instance.mConnectionState = ConnectionState.Connected;
-			NetworkManager.Instance.mPingPong.StartKeppAlive();
+			NetworkManager.Instance.mPingPong.StartKeepAlive();
 			NetworkManager.Instance.mPingPong.StartPingPong();
 			NetworkManager.Instance.mCallback.OnReconnected();
 		}
 
 		private void OnPong(string value)
 		{
-			mPingPong.ServerResponsed();
+			mPingPong.ServerResponded();
 		}
 		
 		private void OnPing(string value)
 		{
-			mReconnetSeq++;
+			mReconnectSeq++;
 		}
 	}
 }
