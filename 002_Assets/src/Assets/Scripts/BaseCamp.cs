@@ -61,7 +61,7 @@ public class BaseCamp : MonoBehaviour
 
     public event Action<int, string> Socket_OnAllowNotification;
 
-    public event Action<int, int> Sokcet_OnMoneyStatus;
+    public event Action<int, int> Socket_OnMoneyStatus;
 
     public event Action<int, object[]> Socket_OnLobbyLogoutAD;
 
@@ -105,7 +105,7 @@ public class BaseCamp : MonoBehaviour
 
     public event Action<int, object[]> Socket_OnInit;
 
-    public event Action<int, object[]> Socket_OnDawBall;
+    public event Action<int, object[]> Socket_OnDrawBall;
 
     public event Action<int, object[]> Socket_OnBrocastMsg;
 
@@ -1107,9 +1107,9 @@ public class BaseCamp : MonoBehaviour
         {
             int chips = int.Parse(statusArray[0].ToString());
             this.GameChips = chips;
-            if (Sokcet_OnMoneyStatus != null)
+            if (Socket_OnMoneyStatus != null)
             {
-                Sokcet_OnMoneyStatus(1, chips);
+                Socket_OnMoneyStatus(1, chips);
             }
         }
     }
@@ -1320,31 +1320,31 @@ public class BaseCamp : MonoBehaviour
 
     private void vSocket_checkLoginBonus(string _key, string _value)
     {
-        object[] becdArray = JsonReader.Deserialize(_value) as object[];
+        object[] bonusArray = JsonReader.Deserialize(_value) as object[];
 
         if (Socket_OnCheckLoginBonus != null)
         {
-            Socket_OnCheckLoginBonus(1, becdArray);
+            Socket_OnCheckLoginBonus(1, bonusArray);
         }
     }
 
     private void vSocket_getLoginBonus(string _key, string _value)
     {
-        object[] becdArray = JsonReader.Deserialize(_value) as object[];
+        object[] bonusArray = JsonReader.Deserialize(_value) as object[];
 
         if (Socket_OnGetLoginBonus != null)
         {
-            Socket_OnGetLoginBonus(1, becdArray);
+            Socket_OnGetLoginBonus(1, bonusArray);
         }
     }
 
     private void vSocket_getFBLikeBonus(string _key, string _value)
     {
-        object[] becdArray = JsonReader.Deserialize(_value) as object[];
+        object[] bonusArray = JsonReader.Deserialize(_value) as object[];
 
         if (Socket_OnGetFBLikeBonus != null)
         {
-            Socket_OnGetFBLikeBonus(1, becdArray);
+            Socket_OnGetFBLikeBonus(1, bonusArray);
         }
     }
 
@@ -1420,10 +1420,10 @@ public class BaseCamp : MonoBehaviour
 
     private void vSocket_gDrawBall(string _key, string _value)
     {
-        if (Socket_OnDawBall != null)
+        if (Socket_OnDrawBall != null)
         {
             object[] drawBallArray = JsonReader.Deserialize(_value) as object[];
-            Socket_OnDawBall(1, drawBallArray);
+            Socket_OnDrawBall(1, drawBallArray);
         }
     }
 

@@ -23,7 +23,7 @@ public class GameStateManager : MonoBehaviour {
 	List<dfControl> ballList = new List<dfControl>();
 	List<BallPrefabScript> ballPrefabList = new List<BallPrefabScript>();
 	List<NumCubeScript> numCubeList = new List<NumCubeScript>();
-	List<string> abstractBallList = new List<string>();
+	List<string> drawnBallList = new List<string>();
 	List<string> dynamicTextureList = new List<string>();
 	List<string> ballTextureList = new List<string>(){"colorball_01","colorball_02","colorball_03","colorball_04","colorball_05","colorball_01"};
 	List<string[]> msgQue = new List<string[]>();
@@ -62,7 +62,7 @@ public class GameStateManager : MonoBehaviour {
 		if(ballList.Count > 0){ ballList.Clear(); }
 		if(ballPrefabList.Count > 0){ ballPrefabList.Clear(); }
 		if(numCubeList.Count > 0){ numCubeList.Clear(); }
-		if(abstractBallList.Count > 0){ abstractBallList.Clear(); }
+		if(drawnBallList.Count > 0){ drawnBallList.Clear(); }
 		if(dynamicTextureList.Count > 0){ dynamicTextureList.Clear(); }
 		if(msgQue.Count > 0){ msgQue.Clear(); }
 		textureIndexNum = 0;
@@ -83,7 +83,7 @@ public class GameStateManager : MonoBehaviour {
 	}
 
 	void vOnSwitchClick(dfControl _dfControl, dfMouseEventArgs _args){
-		vSwichPanel(false);
+		vSwitchPanel(false);
 	}
 
 	void vOnMouseStart(dfControl _dfControl, dfMouseEventArgs _args){
@@ -96,7 +96,7 @@ public class GameStateManager : MonoBehaviour {
 		dragEnd = _args.Position;
 		if(Mathf.Abs(dragEnd.y-dragStart.y) > 0){
 			GameStatePanel.MouseUp -= vOnMoveEnd;
-			vSwichPanel(true);
+			vSwitchPanel(true);
 		}
 	}
 
@@ -104,7 +104,7 @@ public class GameStateManager : MonoBehaviour {
 	/// Switches between the ball view and the number view.
 	/// </summary>
 	/// <param name="_swift">button : false, swift : true </param>
-	void vSwichPanel(bool _swift){
+	void vSwitchPanel(bool _swift){
 		if(ballMoving){ return; }
 		SoundManager.Instance.Play(SoundTypeEnum.Effect,"switchPanel");
 		ballMoving = true;
@@ -193,8 +193,8 @@ public class GameStateManager : MonoBehaviour {
 		if(textureIndexNum == 5){
 			textureIndexNum = 0;
 		}
-		abstractBallList.Reverse();
-		abstractBallList.Add(_ballNum);
+		drawnBallList.Reverse();
+		drawnBallList.Add(_ballNum);
 		dynamicTextureList.Reverse();
 		dynamicTextureList.Add(ballTextureList[textureIndexNum]);
 
@@ -209,7 +209,7 @@ public class GameStateManager : MonoBehaviour {
 		}
 		textureIndexNum++;
 
-		abstractBallList.Reverse();
+		drawnBallList.Reverse();
 		dynamicTextureList.Reverse();
 
 		if(ballList.Count < 6){
@@ -219,8 +219,8 @@ public class GameStateManager : MonoBehaviour {
 		}
 
 		for (int i = 0; i < ballList.Count; i++) {
-			ballList[i].name = "Bingo_" + abstractBallList[i];
-			ballList[i].GetComponent<BallPrefabScript>().BallIndex = abstractBallList[i];
+			ballList[i].name = "Bingo_" + drawnBallList[i];
+			ballList[i].GetComponent<BallPrefabScript>().BallIndex = drawnBallList[i];
 			ballList[i].GetComponent<BallPrefabScript>().BallTexture = dynamicTextureList[i];
 			if(i == 0){
 				ballList[0].RelativePosition = new Vector3(237,14,0);
@@ -237,29 +237,29 @@ public class GameStateManager : MonoBehaviour {
 	}
 
 	public void CheckDrawBall(){
-		if(abstractBallList.Count < 2){ return; }
-		abstractBallList.Reverse();
-		for(int i = 0; i < abstractBallList.Count; i++){
-			vNumberHandle(abstractBallList[i]);
+		if(drawnBallList.Count < 2){ return; }
+		drawnBallList.Reverse();
+		for(int i = 0; i < drawnBallList.Count; i++){
+			vNumberHandle(drawnBallList[i]);
 		}
-		abstractBallList.Reverse();
+		drawnBallList.Reverse();
 	}
 
 	public void ReShowDrawBall(){
-		abstractBallList.Reverse();
+		drawnBallList.Reverse();
 		dynamicTextureList.Reverse();
-		for(int i = 0; i < abstractBallList.Count; i++){
-			vNumberHandle(abstractBallList[i]);
+		for(int i = 0; i < drawnBallList.Count; i++){
+			vNumberHandle(drawnBallList[i]);
 		}
-		int drawedCount = abstractBallList.Count > 6 ? 6 : abstractBallList.Count;
+		int drawedCount = drawnBallList.Count > 6 ? 6 : drawnBallList.Count;
 
 		for(int i = 0; i < drawedCount; i++){
 			dfControl obj = BallPoolContent.AddPrefab(BallPreFab);
-			obj.name = "Bingo_" + abstractBallList[i];
+			obj.name = "Bingo_" + drawnBallList[i];
 			obj.RelativePosition = new Vector3(BallPoolContent.Size.x - obj.Size.x - (obj.Size.x * i), BallPoolContent.Size.y - obj.Size.y, 0);
-			obj.GetComponent<BallPrefabScript>().BallIndex = abstractBallList[i];
+			obj.GetComponent<BallPrefabScript>().BallIndex = drawnBallList[i];
 			obj.GetComponent<BallPrefabScript>().AnimationTime = timeLimit;
-			obj.GetComponentInChildren<dfLabel>().Text = abstractBallList[i];
+			obj.GetComponentInChildren<dfLabel>().Text = drawnBallList[i];
 			obj.GetComponentInChildren<dfLabel>().BackgroundSprite = dynamicTextureList[i];
 
 			ballList.Add(obj);
@@ -380,12 +380,12 @@ public class GameStateManager : MonoBehaviour {
 	}
 
 	public List<string> DrawedBallList{
-		get{return abstractBallList;}
+		get{return drawnBallList;}
 		set{
-			abstractBallList = value;
+			drawnBallList = value;
 			textureIndexNum = 0;
 			reShowState = true;
-			for(int i = 0; i < abstractBallList.Count; i++){
+			for(int i = 0; i < drawnBallList.Count; i++){
 				if(textureIndexNum == 5){
 					textureIndexNum = 0;
 				}

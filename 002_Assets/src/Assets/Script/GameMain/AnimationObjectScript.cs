@@ -16,7 +16,7 @@ public class AnimationObjectScript : MonoBehaviour {
 	public GameObject MoneyPrefab;
 	private List<GameObject> coinGroup = new List<GameObject> ();
 
-	private TweenBase calimScale, holeScale, moneyScale, moneyScale2, moneyAlpha, moneyPos;
+	private TweenBase claimScale, holeScale, moneyScale, moneyScale2, moneyAlpha, moneyPos;
 	private TweenBase labelTween1, labelTween2, labelAlphaTween1, labelAlphaTween2;
 	private TweenGroup moveTweenGroup, labelTweenGroup, labelAlphaTweenGroup, coinTweenGroup;
 	private int bombCount, coinIndex;
@@ -30,7 +30,7 @@ public class AnimationObjectScript : MonoBehaviour {
 		{
 			moneyScale.Stop();
 		}
-		if ( calimScale != null )
+		if ( claimScale != null )
 		{
 			moneyScale.Stop();
 		}
@@ -44,7 +44,7 @@ public class AnimationObjectScript : MonoBehaviour {
 			.SetEasing(TweenEasingFunctions.EaseOutExpo)
 			.SetDuration(0.4f);
 
-		calimScale = ClaimSprite.TweenProperty<Vector2>("Size")
+		claimScale = ClaimSprite.TweenProperty<Vector2>("Size")
 			.SetStartValue( new Vector2 (0, 0) )
 			.SetEndValue( ClaimSprite.Size )
 			.SetEasing(TweenEasingFunctions.EaseOutBack)
@@ -90,7 +90,7 @@ public class AnimationObjectScript : MonoBehaviour {
 			ClaimSprite.IsVisible = true;
 
 			holeScale.Play();
-			calimScale.Play();
+			claimScale.Play();
 
 			if ( _self )
 			{
@@ -119,7 +119,7 @@ public class AnimationObjectScript : MonoBehaviour {
 	IEnumerator vReset()
 	{
 		yield return new WaitForSeconds (3.5f);
-		GameMain.StateListiner ("claimAnimation", false);
+		GameMain.StateListener ("claimAnimation", false);
 	}
 
 	IEnumerator vPlayCoin()
@@ -154,7 +154,7 @@ public class AnimationObjectScript : MonoBehaviour {
 		
 	}
 
-	private void vCoinDestory( TweenBase _tween )
+	private void vCoinDestroy( TweenBase _tween )
 	{
 		for ( int i = 0; i < coinGroup.Count; i++ )
 		{
@@ -187,7 +187,7 @@ public class AnimationObjectScript : MonoBehaviour {
 
 	private void vFollow()
 	{
-		coinTweenGroup.SetMode( TweenGroupMode.Concurrent ).Play ().OnCompleted ( vCoinDestory );
+		coinTweenGroup.SetMode( TweenGroupMode.Concurrent ).Play ().OnCompleted ( vCoinDestroy );
 		labelTweenGroup.SetDelay ( 1f ).Play ();
 		labelAlphaTweenGroup.SetDelay ( 1f ).Play ();
 

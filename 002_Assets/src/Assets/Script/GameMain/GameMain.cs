@@ -117,7 +117,7 @@ public class GameMain : MonoBehaviour {
 		mBaseCamp = BaseCamp.Instance;
 		mBaseCamp.Socket_OnGReady += vSocket_OnGReady;
 		mBaseCamp.Socket_OnInit += vSocket_OnInit;
-		mBaseCamp.Socket_OnDawBall += vSocket_OnDrawBall;
+		mBaseCamp.Socket_OnDrawBall += vSocket_OnDrawBall;
 		mBaseCamp.Socket_OnLottery += vSocket_OnLottery;
 		mBaseCamp.Socket_OnLotteryState += vSocket_OnLotteryState;
 		mBaseCamp.Socket_OnBrocastMsg += vSocket_OnBrocastMsg;
@@ -130,7 +130,7 @@ public class GameMain : MonoBehaviour {
 
 		mBaseCamp.Socket_OnGReady -= vSocket_OnGReady;
 		mBaseCamp.Socket_OnInit -= vSocket_OnInit;
-		mBaseCamp.Socket_OnDawBall -= vSocket_OnDrawBall;
+		mBaseCamp.Socket_OnDrawBall -= vSocket_OnDrawBall;
 		mBaseCamp.Socket_OnLottery -= vSocket_OnLottery;
 		mBaseCamp.Socket_OnLotteryState -= vSocket_OnLotteryState;
 		mBaseCamp.Socket_OnBrocastMsg -= vSocket_OnBrocastMsg;
@@ -234,7 +234,7 @@ public class GameMain : MonoBehaviour {
 		bool _self = _pos == mSelfPos;
 		string _nick = mPlayerList[ int.Parse( _pos ) ][1].ToString();
 
-		StateListiner( "claimAnimation", true );
+		StateListener( "claimAnimation", true );
 		AnimationManager.ShowAnimation( true, _self, _claim );
 		ClaimManager.ButtonState( _claim );
 		PlayerInfoManager.ReFreshInfo( int.Parse( _pos ), vToStringArray( _data[2] ) );
@@ -361,7 +361,7 @@ public class GameMain : MonoBehaviour {
 		mTicketMarkList[mNowTicket][_index] = true;
 	}
 
-	public void StateListiner(string _state, bool _value)
+	public void StateListener(string _state, bool _value)
 	{
 		mStateDictionary[_state] = _value;
 

@@ -7,7 +7,7 @@ public class TicketNumberCheck : MonoBehaviour {
 	public dfLabel NumberLabel;
 	private GameMain GameMain;
 	private bool ticketNumChecked = false;
-	private string oriBackgroud;
+	private string oriBackground;
 	private int index = 0;
 
 	private TweenBase cubeScale1,cubeScale2,cubeScale3,textScale1,textScale2,textScale3;
@@ -103,7 +103,7 @@ public class TicketNumberCheck : MonoBehaviour {
 				NumberLabel.BackgroundSprite = "pic_hole";
 				NumberLabel.Color = new Color32 (254, 254, 0, 255);
 			}else{
-				NumberLabel.BackgroundSprite = oriBackgroud;
+				NumberLabel.BackgroundSprite = oriBackground;
 				NumberLabel.Color = new Color32 (255, 255, 255, 255);
 			}
 
@@ -113,8 +113,8 @@ public class TicketNumberCheck : MonoBehaviour {
 
 
 	public string Background{
-		get{ return oriBackgroud;}
-		set{oriBackgroud = value;}
+		get{ return oriBackground;}
+		set{oriBackground = value;}
 	}
 
 	//key as value
