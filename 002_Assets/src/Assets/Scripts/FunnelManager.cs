@@ -20,7 +20,7 @@ public class FunnelManager : MonoBehaviour
 	private static string BUNDLE_VERSION = Platform.AppVersion;
 	
 	// TimerActivity chapter
-	private System.Diagnostics.Stopwatch mLoadImgSwatch;
+	private System.Diagnostics.Stopwatch mActivityStopwatch;
 	private string _timeTrackingLabel;
 
 	public static FunnelManager Instance
@@ -76,16 +76,16 @@ public class FunnelManager : MonoBehaviour
 		Debug.Log( "OnApplicationPause  " + isPause );
 		if( isPause )
 		{
-			if( mLoadImgSwatch != null )
+			if( mActivityStopwatch != null )
 			{
-				mLoadImgSwatch.Stop();
+				mActivityStopwatch.Stop();
 			}
 		}
 		else
 		{
-			if( mLoadImgSwatch != null )
+			if( mActivityStopwatch != null )
 			{
-				mLoadImgSwatch.Start();
+				mActivityStopwatch.Start();
 			}
 		}
 	}
@@ -126,13 +126,13 @@ public class FunnelManager : MonoBehaviour
 
 		if( _activity )
 		{
-			mLoadImgSwatch = new System.Diagnostics.Stopwatch();
-			mLoadImgSwatch.Start();
+			mActivityStopwatch = new System.Diagnostics.Stopwatch();
+			mActivityStopwatch.Start();
 		}
 		else if( !_activity )
 		{
-			mLoadImgSwatch.Stop();
-			GA_TimeTracking( _timeCategory, mLoadImgSwatch.ElapsedMilliseconds, _timeName, _timeTrackingLabel );
+			mActivityStopwatch.Stop();
+			GA_TimeTracking( _timeCategory, mActivityStopwatch.ElapsedMilliseconds, _timeName, _timeTrackingLabel );
 		}
 	}
 

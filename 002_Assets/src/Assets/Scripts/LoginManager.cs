@@ -38,7 +38,7 @@ public class LoginManager : MonoBehaviour
 	private float mNewUserWaitingTime = 0;
 	#endregion
 
-	private bool mIsLoging = false;
+	private bool mIsLoggingIn = false;
 
 	private void Facebook_OnLoginResult (FBResult result)
 	{
@@ -66,7 +66,7 @@ public class LoginManager : MonoBehaviour
 
 	void vFBLoginFail ()
 	{
-		mIsLoging = false;
+		mIsLoggingIn = false;
 	}
 
 
@@ -244,8 +244,8 @@ public class LoginManager : MonoBehaviour
 	{
 		GuestLogin.MouseDown += (dfControl c, dfMouseEventArgs e) =>
 		{
-			if(mIsLoging) return;
-			mIsLoging = true;
+			if(mIsLoggingIn) return;
+			mIsLoggingIn = true;
 
 			
 			FunnelManager.Instance.GA_EventTracking(GA.EVENT_LOGIN,GA.ACTION_TRAIL_LOGIN);
@@ -268,8 +268,8 @@ public class LoginManager : MonoBehaviour
 		
 		FBLogin.MouseDown += (dfControl c, dfMouseEventArgs e) =>
 		{
-			if(mIsLoging) return;
-			mIsLoging = true;
+			if(mIsLoggingIn) return;
+			mIsLoggingIn = true;
 
 			FunnelManager.Instance.GA_EventTracking(GA.EVENT_LOGIN,GA.ACTION_FB_LOGIN);
 			FunnelManager.Instance.TimerActivity(true,"SocketConnect_Time","Login","FBLogin");

@@ -21,7 +21,7 @@ public class ServerSelector : MonoBehaviour
 
     private string[] mCorrectList = new string[] { "top", "top", "bottom", "bottom" };
     private bool mIsStartEnter;
-    private bool mIsDebugModel;
+    private bool mIsDebugMode;
     private int mStep;
     private float mTimeCount;
     private string mServerName = "ixvirex";
@@ -35,19 +35,19 @@ public class ServerSelector : MonoBehaviour
     {
         mTopBtn.MouseDown += OnTopBtnMouseDown;
         mBottomBtn.MouseDown += OnBottomBtnMouseDown;
-        mConfirmBtn.MouseDown += OnmConfirmBtnMouseDown;
+        mConfirmBtn.MouseDown += OnConfirmBtnMouseDown;
         mGroupPanel.GetComponent<dfPanel>().IsVisible = false;
     }
 
     void Update()
     {
-        if (mIsStartEnter && !mIsDebugModel)
+        if (mIsStartEnter && !mIsDebugMode)
         {
             if (mTimeCount < 1f)
             {
                 if (mStep >= 4)
                 {
-                    mIsDebugModel = true;
+                    mIsDebugMode = true;
                     ShowSelectorView();
                 }
             }
@@ -72,7 +72,7 @@ public class ServerSelector : MonoBehaviour
         CheckStepIsRight("bottom");
     }
 
-    private void OnmConfirmBtnMouseDown(dfControl control, dfMouseEventArgs mouseEvent)
+    private void OnConfirmBtnMouseDown(dfControl control, dfMouseEventArgs mouseEvent)
     {
         if (mCustomInput.Text != string.Empty)
         {
@@ -99,7 +99,7 @@ public class ServerSelector : MonoBehaviour
 
     private void CheckStepIsRight(string keyType)
     {
-        if (mIsDebugModel)
+        if (mIsDebugMode)
         { return; }
 
         if (!mIsStartEnter)
@@ -126,13 +126,13 @@ public class ServerSelector : MonoBehaviour
     private void HideSelectorView()
     {
         mGroupPanel.GetComponent<dfPanel>().IsVisible = false;
-        dfButton[] severList = mServerList.GetComponentsInChildren<dfButton>();
+        dfButton[] serverList = mServerList.GetComponentsInChildren<dfButton>();
         dfButton[] locationList = mLocationList.GetComponentsInChildren<dfButton>();
 
-        for (int i = 0; i < severList.Length; i++)
+        for (int i = 0; i < serverList.Length; i++)
         {
-            dfButton obj = severList[i];
-            obj.MouseDown -= OnSeverBtnMouseDown;
+            dfButton obj = serverList[i];
+            obj.MouseDown -= OnServerBtnMouseDown;
         }
 
         for (int i = 0; i < locationList.Length; i++)
@@ -150,13 +150,13 @@ public class ServerSelector : MonoBehaviour
     private void ShowSelectorView()
     {
         mGroupPanel.GetComponent<dfPanel>().IsVisible = true;
-        dfButton[] severList = mServerList.GetComponentsInChildren<dfButton>();
+        dfButton[] serverList = mServerList.GetComponentsInChildren<dfButton>();
         dfButton[] locationList = mLocationList.GetComponentsInChildren<dfButton>();
 
-        for (int i = 0; i < severList.Length; i++)
+        for (int i = 0; i < serverList.Length; i++)
         {
-            dfButton obj = severList[i];
-            obj.MouseDown += OnSeverBtnMouseDown;
+            dfButton obj = serverList[i];
+            obj.MouseDown += OnServerBtnMouseDown;
         }
 
         for (int i = 0; i < locationList.Length; i++)
@@ -181,7 +181,7 @@ public class ServerSelector : MonoBehaviour
         }
     }
 
-    private void OnSeverBtnMouseDown(dfControl control, dfMouseEventArgs mouseEvent)
+    private void OnServerBtnMouseDown(dfControl control, dfMouseEventArgs mouseEvent)
     {
         if (SelectServer != null)
         {
