@@ -50,9 +50,9 @@ public class ScratchCardManager : MenuButtonBase
 	{
 		base.Awake();
 		
-		mProgress.OnSwithchUI += SwitchCanvas;
+		mProgress.OnSwitchUI += SwitchCanvas;
 		mProgress.OnDirectPlay += DirectPlayGame;
-		mScratch.OnSwithchUI += SwitchCanvas;
+		mScratch.OnSwitchUI += SwitchCanvas;
 		mScratch.OnGetMore += SwitchCanvas;
 		
 		BaseCamp.Instance.Socket_OnGetScratchCard += ScratchCardGet;
@@ -65,9 +65,9 @@ public class ScratchCardManager : MenuButtonBase
 
 	private void OnDestroy()
 	{
-		mProgress.OnSwithchUI -= SwitchCanvas;
+		mProgress.OnSwitchUI -= SwitchCanvas;
 		mProgress.OnDirectPlay -= DirectPlayGame;
-		mScratch.OnSwithchUI -= SwitchCanvas;
+		mScratch.OnSwitchUI -= SwitchCanvas;
 		mScratch.OnGetMore -= SwitchCanvas;
 		
 		if (BaseCamp.Instance != null)
@@ -115,31 +115,31 @@ public class ScratchCardManager : MenuButtonBase
 		
 		mProgressDataList = new List<string[]>();
 		
-		int a = 0; //the third number to parse the Bonus
+		int bonusIndex = 0; //the third number to parse the Bonus
 		//change hex string to binary progress and init Progress Panel
 		for (int i = 0; i < hexString_split.Length; i++)
 		{
-			char[] t = ConvertToProgressArray(hexString_split[i].ToString());
+			char[] dayBits = ConvertToProgressArray(hexString_split[i].ToString());
 		
-			for (int j = 0; j < t.Length; j++)
+			for (int j = 0; j < dayBits.Length; j++)
 			{
-				string[] x = new string[0];
-				if (t[j].ToString() == "1")
+				string[] dayData = new string[0];
+				if (dayBits[j].ToString() == "1")
 				{
-					//_idist[0] = dist          1 OR 0 bonus
-					//_idist[1] = award
-					//_idist[2] = state         1 for today, 0 for other, -1 for previous
-					x = new string[3] { "1", Bonus[a].ToString(), "0" };
-					a += 1;
+					//dayData[0] = dist          1 OR 0 bonus
+					//dayData[1] = award
+					//dayData[2] = state         1 for today, 0 for other, -1 for previous
+					dayData = new string[3] { "1", Bonus[bonusIndex].ToString(), "0" };
+					bonusIndex += 1;
 				}
 				else
 				{
-					x = new string[3] { "0", "0", "0" };
+					dayData = new string[3] { "0", "0", "0" };
 				}
 				
 				if (mProgressDataList.Count < 30)
 				{
-					mProgressDataList.Add(x);
+					mProgressDataList.Add(dayData);
 				}
 				else
 				{
@@ -170,26 +170,25 @@ public class ScratchCardManager : MenuButtonBase
 	public char[] ConvertToProgressArray(string str)
 	{
 		int ivalue = Convert.ToInt16(str, 16);
-		string s = Convert.ToString(ivalue, 2);
+		string binary = Convert.ToString(ivalue, 2);
 
-		if (s.Length < 4)
+		if (binary.Length < 4)
 		{
-			switch (s.Length)
+			switch (binary.Length)
 			{
 				case 1:
-					s = "000" + s;
+					binary = "000" + binary;
 					break;
 				case 2:
-					s = "00" + s;
+					binary = "00" + binary;
 					break;
 				case 3:
-					s = "0" + s;
+					binary = "0" + binary;
 					break;
 			}
 		}
 		
-		char[] progress = s.ToCharArray();
-		return progress;
+		return binary.ToCharArray();
 	}
 	
 	private void ScratchCardGet(int arg1, object[] arg2)

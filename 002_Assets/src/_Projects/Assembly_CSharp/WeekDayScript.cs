@@ -27,7 +27,7 @@ public class WeekDayScript : MonoBehaviour
         mNormalLabel.IsVisible          = false;
         mOriginalSize                   = mSelfSprite.Size;
     }
-    public void Set(int _weekIndex)
+    public void Set(int _day)
     {
         //初始化
         mCheckSprite.IsVisible           = false;
@@ -35,8 +35,8 @@ public class WeekDayScript : MonoBehaviour
         mHasCardLabel.IsVisible         = false;
         mTodayLabel.IsVisible           = false;
         mNormalLabel.IsVisible          = true;
-        mNormalLabel.Text       = _weekIndex.ToString();
-        mTodayLabel.Text        = _weekIndex.ToString();
+        mNormalLabel.Text       = _day.ToString();
+        mTodayLabel.Text        = _day.ToString();
         mBackSprite.SpriteName  = "scratchCard_bg_day";
     }
     public void SetRewardAndDayState(string _cardNum,string _state,string _haveCard)
@@ -121,10 +121,9 @@ public class WeekDayScript : MonoBehaviour
     private Vector2 GetRelativePos(Vector2 screenPos)
     {
         //螢幕座標->dfGUI座標
-        var handPos1 = mProgressPanel.GUIManager.ScreenToGui(screenPos);
+        var guiPos = mProgressPanel.GUIManager.ScreenToGui(screenPos);
         //修正panel有位移的問題
-        var handPos2 = new Vector2(handPos1.x - mProgressPanel.RelativePosition.x, handPos1.y - mProgressPanel.RelativePosition.y);
-        return handPos2;
+        return new Vector2(guiPos.x - mProgressPanel.RelativePosition.x, guiPos.y - mProgressPanel.RelativePosition.y);
     }
     //無效果按鈕(直接開刮刮卡)
     private void QuickPlay(dfControl _dfcontrol, dfMouseEventArgs _args)

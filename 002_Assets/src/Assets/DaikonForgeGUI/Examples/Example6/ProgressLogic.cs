@@ -5,7 +5,7 @@ using DaikonForge;
 
 public class ProgressLogic : MonoBehaviour
 {
-	public event Action<string> OnSwithchUI;
+	public event Action<string> OnSwitchUI;
 	public event Action OnDirectPlay;
 
 	#region Member
@@ -174,38 +174,38 @@ public class ProgressLogic : MonoBehaviour
 	
 	#region Public Method
 	
-	public void InitData(List<string[]> _data1, string _str1, string _str2, string _str3, string _str4)
+	public void InitData(List<string[]> _progressData, string _todayText, string _scratchPayout, string _cardCount, string _commonMessage)
 	{
-		mProgressData = _data1;
+		mProgressData = _progressData;
 
-		mToday = _str1;
+		mToday = _todayText;
 
-		mTodayPlayCheck = _str2 == "1" ? false:true;
+		mTodayPlayCheck = _scratchPayout == "1" ? false:true;
 		
 		int _today = int.Parse(mToday);
-		int _firstWeekToday = _today - 1;
+		int _todayIndex = _today - 1;
 
 		SetScrollTarget(mToday);
 
 		if(PlayerPrefs.HasKey("CompleteScratchCardMission_" + BaseCamp.Instance.UserID))
 		{
-			if(PlayerPrefs.GetInt("CompleteScratchCardMission_" + BaseCamp.Instance.UserID) == 1 && mTodayPlayCheck &&_data1[_today - 1][0] == "1")
+			if(PlayerPrefs.GetInt("CompleteScratchCardMission_" + BaseCamp.Instance.UserID) == 1 && mTodayPlayCheck &&_progressData[_today - 1][0] == "1")
 			{
 				mAnimationSprite.IsVisible = true;
 				
-				mAnimationSprite.GetComponent<PopAniScript>().ShowAni("GetCard", _data1[_today - 1][1]);
+				mAnimationSprite.GetComponent<PopAniScript>().ShowAni("GetCard", _progressData[_today - 1][1]);
 
 				mShowTipOneTime = false;
 			}
 
-			PlayerPrefs.SetInt("CompleteScratchCardMission_" + BaseCamp.Instance.UserID, int.Parse(_str2));
+			PlayerPrefs.SetInt("CompleteScratchCardMission_" + BaseCamp.Instance.UserID, int.Parse(_scratchPayout));
 		}
 		else
 		{
-			PlayerPrefs.SetInt("CompleteScratchCardMission_" + BaseCamp.Instance.UserID, int.Parse(_str2));
+			PlayerPrefs.SetInt("CompleteScratchCardMission_" + BaseCamp.Instance.UserID, int.Parse(_scratchPayout));
 		}
 
-		for(int i = 0; i < (_data1.Count / 5) - 1; i++)
+		for(int i = 0; i < (_progressData.Count / 5) - 1; i++)
 		{
 			dfControl _dfcontrol = mWeekList[i].GetComponent<dfControl>();
 
@@ -213,24 +213,24 @@ public class ProgressLogic : MonoBehaviour
 			
 			mWeekList[i].SetDateState(i * 6);
 
-			mWeekList[i].SetRewardState(WeekData(i, _data1), _str2);
+			mWeekList[i].SetRewardState(WeekData(i, _progressData), _scratchPayout);
 		}
 
 		//not play yet
-		if(_data1[_today - 1][0] == "1" && !mTodayPlayCheck) 
+		if(_progressData[_today - 1][0] == "1" && !mTodayPlayCheck) 
 		{
-			mNoCardTipLabel.Text = "Get " + _data1[_firstWeekToday][1] + " cards by playing now!";
+			mNoCardTipLabel.Text = "Get " + _progressData[_todayIndex][1] + " cards by playing now!";
 		}
 		else
 		{
 			//more next card tip or all rewards have been earned
 			if(_today < 30)
 			{
-				for(int i = _firstWeekToday; i < _data1.Count; i++)
+				for(int i = _todayIndex; i < _progressData.Count; i++)
 				{
-					if(i > _firstWeekToday && _data1[i][0] == "1")
+					if(i > _todayIndex && _progressData[i][0] == "1")
 					{
-						mNoCardTipLabel.Text = "Get " + _data1[i][1] + " cards by playing " + (i - _firstWeekToday).ToString() + " more days!";
+						mNoCardTipLabel.Text = "Get " + _progressData[i][1] + " cards by playing " + (i - _todayIndex).ToString() + " more days!";
 						
 						break;
 					}					
@@ -243,7 +243,7 @@ public class ProgressLogic : MonoBehaviour
 		}
 
 		//no card left
-		if(int.Parse(_str3) <= 0)
+		if(int.Parse(_cardCount) <= 0)
 		{
 			mScratchButton.IsInteractive = false;
 			mScratchButton.IsVisible = false;
@@ -251,16 +251,16 @@ public class ProgressLogic : MonoBehaviour
 			mNoCardTipLabel.IsVisible = true;
 		}
 
-		mCommonLabel.Text = _str4;
+		mCommonLabel.Text = _commonMessage;
 
 		if(mHowMuchCardNum == -999)
 		{
-			mHowMuchCardNum = int.Parse(_str3);
+			mHowMuchCardNum = int.Parse(_cardCount);
 		}
 
 		mHowMuchCard.Text = mHowMuchCardNum.ToString();
 
-		OnSwithchUI("progress");
+		OnSwitchUI("progress");
 
 		Debug.Log("開啟scroll panel");
 	}
@@ -315,7 +315,7 @@ public class ProgressLogic : MonoBehaviour
 
 	private void TakeScratch(dfControl _dfcontrol, dfMouseEventArgs _args)
 	{
-		OnSwithchUI("scratch");
+		OnSwitchUI("scratch");
 	}
 
 	private void CloseUI(dfControl _dfcontrol, dfMouseEventArgs _args)

@@ -9,7 +9,7 @@ public class RewardCheckScript : MonoBehaviour
 	[SerializeField]
 	private dfSprite mCheckSprite;
 
-	private float maxTime;
+	private float fillTime;
 
 	private TweenBase mScaleTween;
 
@@ -28,7 +28,7 @@ public class RewardCheckScript : MonoBehaviour
 	
 	private void OnDestroy()
 	{
-		maxTime = 0;
+		fillTime = 0;
 
 		mCheckSprite.FillAmount = 0f;
 
@@ -48,7 +48,7 @@ public class RewardCheckScript : MonoBehaviour
 
 	private void InitVar()
 	{
-		maxTime = 0;
+		fillTime = 0;
 
 		mScaleTween = null;
 
@@ -94,7 +94,7 @@ public class RewardCheckScript : MonoBehaviour
 	{			
 		mLabel.Color = new Color32(254, 254, 0, 255);
 		
-		if(maxTime >= 1f)
+		if(fillTime >= 1f)
 		{
 			return;
 		}
@@ -111,11 +111,11 @@ public class RewardCheckScript : MonoBehaviour
 
 	private void RunningTime()
 	{
-		maxTime += 0.1f;
+		fillTime += 0.1f;
 		
-		mCheckSprite.FillAmount = maxTime;
+		mCheckSprite.FillAmount = fillTime;
 		
-		if(maxTime >= 1f)
+		if(fillTime >= 1f)
 		{
 			CancelInvoke("RunningTime");
 		}

@@ -74,12 +74,12 @@ public class ScratchLogic : MonoBehaviour
 		private RenderTexture mNewRT;
 		private Texture2D mTex2d;
 
-		public event Action<string> OnSwithchUI;
+		public event Action<string> OnSwitchUI;
 		public event Action<string> OnGetMore;
 
 		private float mChipLastTime = 0f;
 		private Vector2 mScreenPoint;
-		private Color[] mBla = null;
+		private Color[] mAreaPixels = null;
 		private float mPercent = 0f;
 		private int mScrapIndex = 0;
 
@@ -95,7 +95,7 @@ public class ScratchLogic : MonoBehaviour
 		private Vector2 mScreenSize = Vector2.zero;
 		private List<GameObject> mScrapList = new List<GameObject>();
 		private Color mNowScrapColor = Color.white;
-		private List<Color[]> mBlaList = new List<Color[]>();
+		private List<Color[]> mAreaPixelsList = new List<Color[]>();
 
 		private string[] mRewardMoneyArr;
 		private string mScratchCardSN = string.Empty;
@@ -217,7 +217,7 @@ public class ScratchLogic : MonoBehaviour
 		private void InitVar ()
 		{
 				mChipLastTime = 0f;
-				mBla = null;
+				mAreaPixels = null;
 				mPercent = 0f;
 				mScrapIndex = 0;
 
@@ -228,7 +228,7 @@ public class ScratchLogic : MonoBehaviour
 				mIndexPositionX = 0;
 				mIndexPositionY = 0;
 				mRewardCheckNum = 0;
-				mBla = null;
+				mAreaPixels = null;
 
 				if (mScreenPointList.Count > 0) {
 						mScreenPointList.Clear ();
@@ -239,8 +239,8 @@ public class ScratchLogic : MonoBehaviour
 				if (mScrapList.Count > 0) {
 						mScrapList.Clear ();
 				}
-				if (mBlaList.Count > 0) {
-						mBlaList.Clear ();
+				if (mAreaPixelsList.Count > 0) {
+						mAreaPixelsList.Clear ();
 				}
 				if (mRewardList.Count > 0) {
 						mRewardList.Clear ();
@@ -297,13 +297,13 @@ public class ScratchLogic : MonoBehaviour
 
 						for (int j = 0; j < mScreenPointList.Count; j++) {
 								//取得第i個試算獎項的遊戲試算決塊，其所有畫素 -目前所在第j個試算決區域
-								Color[] bla = mTex2d.GetPixels (Mathf.FloorToInt (mScreenPointList [j].x), Mathf.FloorToInt (mScreenPointList [j].y), mIndexWidth, mIndexHeight);
+								Color[] areaPixels = mTex2d.GetPixels (Mathf.FloorToInt (mScreenPointList [j].x), Mathf.FloorToInt (mScreenPointList [j].y), mIndexWidth, mIndexHeight);
 								//記錄該試算決區域的所有畫素資訊
-								mBlaList.Add (bla);
+								mAreaPixelsList.Add (areaPixels);
 
-								int[] constColorAlpha = new int[bla.Length];
-								for (int k = 0; k < bla.Length; k++) {
-										constColorAlpha [k] = Mathf.FloorToInt (bla [k].a);
+								int[] constColorAlpha = new int[areaPixels.Length];
+								for (int k = 0; k < areaPixels.Length; k++) {
+										constColorAlpha [k] = Mathf.FloorToInt (areaPixels [k].a);
 								}
 								mColorAlphaList.Add (constColorAlpha);
 						}
@@ -342,7 +342,7 @@ public class ScratchLogic : MonoBehaviour
 		{
 				if ((int)BaseCamp.Instance.GetAvailableMemorySize < 10) {
 						mNoMemory = true;
-						mPPoint.Clear ();
+						mPanPoints.Clear ();
 						((Renderer)mScratchSprite).material.SetTexture ("_MaskTex", null);
 						((Component)mScratchHandSprite).GetComponent<SpriteRenderer> ().sprite = null;
 						mNowScratching = false;
@@ -379,7 +379,7 @@ public class ScratchLogic : MonoBehaviour
 
 				mScratchHandSprite.RelativePosition = new Vector2 (mNowPoint.x - mLotteryPanel.RelativePosition.x + mHandSpriteW, mNowPoint.y - mLotteryPanel.RelativePosition.y - mHandSpriteH);
 
-				if (mPPoint.Count > 5) {
+				if (mPanPoints.Count > 5) {
 						ray = mUICamera.ScreenPointToRay(Input.mousePosition);
 						
 						if (Physics.Raycast(ray, out hitInfo, float.MaxValue)) {
@@ -391,7 +391,7 @@ public class ScratchLogic : MonoBehaviour
 						ShowScratch();
 				} else {
 					
-						mPPoint.Add (gesture.CurrentPosition);
+						mPanPoints.Add (gesture.CurrentPosition);
 				}
 
 		}
@@ -410,13 +410,13 @@ public class ScratchLogic : MonoBehaviour
 		CoinManager Coin;
 		bool mNoMemory;
 
-		List<Vector2> mPPoint = new List<Vector2>();
+		List<Vector2> mPanPoints = new List<Vector2>();
 
 
 
 		private void ShowScratch ()
 		{	
-			mPPoint.Clear();
+			mPanPoints.Clear();
 		}
 
 
@@ -426,7 +426,7 @@ public class ScratchLogic : MonoBehaviour
 
 		private void OnPanGestureEnd (dfPanGesture gesture)
 		{
-				mPPoint.Clear ();
+				mPanPoints.Clear ();
 				((Component)mScratchHandSprite).GetComponent<SpriteRenderer> ().sprite = null;
 				mNowScratching = false;
 				mMaskCamera.GetComponent<MaskCamera> ().NowInput = false;
@@ -500,16 +500,16 @@ public class ScratchLogic : MonoBehaviour
 				for (int j = 0; j < mScreenPointList.Count; j++) {
 						mPercent = 0f;
 						//取得指定區域的所有像素資料
-						mBla = mTex2d.GetPixels (Mathf.FloorToInt (mScreenPointList [j].x), Mathf.FloorToInt (mScreenPointList [j].y), mIndexWidth, mIndexHeight);
+						mAreaPixels = mTex2d.GetPixels (Mathf.FloorToInt (mScreenPointList [j].x), Mathf.FloorToInt (mScreenPointList [j].y), mIndexWidth, mIndexHeight);
 						for (int i = 0; i < mColorAlphaList[j].Length; i++) {
-								if (mBla[i].a == 1f && mColorAlphaList[j][i] == 1) {
+								if (mAreaPixels[i].a == 1f && mColorAlphaList[j][i] == 1) {
 										mColorAlphaList[j][i] = 0;
 								}
 								if (mColorAlphaList[j][i] == 0) {
 										mPercent = mPercent + 1;
 								}
 						}
-						float mGrayRate = mPercent / mBla.Length;
+						float mGrayRate = mPercent / mAreaPixels.Length;
 
 						if (mGrayRate > 0.7f) {
 								if (j == mRewardList [0] || j == mRewardList [1] || j == mRewardList [2]) {
@@ -602,6 +602,6 @@ public class ScratchLogic : MonoBehaviour
 				mProgress.RefreshCardNum = mNowCard;
 				//更新現在擁有的刮刮卡數量
 				mScratchManager.RefreshCardNum = mNowCard.ToString ();
-				OnSwithchUI.Invoke ("progress");
+				OnSwitchUI.Invoke ("progress");
 		}
 }
