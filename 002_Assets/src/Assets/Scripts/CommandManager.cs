@@ -67,9 +67,9 @@ public class CommandManager : MonoBehaviour, IMenuButton
 
 		MenuButtonManager.Instance.IsDialogOpen = true;
 
-		dfControl threadMsgBox = msgBox.GetComponent<dfControl>();
+		dfControl msgBoxControl = msgBox.GetComponent<dfControl>();
 
-		popupTween = threadMsgBox.TweenProperty<Vector2>("Size").SetStartValue( new Vector2( threadMsgBox.Size.x * 0.3f, threadMsgBox.Size.y * 0.3f ) ).SetEndValue( new Vector2( threadMsgBox.Size.x, threadMsgBox.Size.y ) ).SetEasing( TweenEasingFunctions.EaseOutBack ).SetDuration( 0.3f ).OnCompleted( vTweenScale_TweenCompleted );
+		popupTween = msgBoxControl.TweenProperty<Vector2>("Size").SetStartValue( new Vector2( msgBoxControl.Size.x * 0.3f, msgBoxControl.Size.y * 0.3f ) ).SetEndValue( new Vector2( msgBoxControl.Size.x, msgBoxControl.Size.y ) ).SetEasing( TweenEasingFunctions.EaseOutBack ).SetDuration( 0.3f ).OnCompleted( vTweenScale_TweenCompleted );
 		popupTween.Play();
 	}
 

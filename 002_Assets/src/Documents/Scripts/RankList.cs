@@ -10,7 +10,7 @@ public class RankList : MonoBehaviour
 	private static readonly uint _RANK_FOUR_CORNER_TYPE   = 2;
 	private static readonly uint _RANK_TOP_LINE_TYPE      = 3;
 	private static readonly uint _RANK_MIDDLE_LINE_TYPE   = 4;
-	private static readonly uint _RANK_BUTTOM_LINE_TYPE   = 5;
+	private static readonly uint _RANK_BOTTOM_LINE_TYPE   = 5;
 	private static readonly uint _RANK_FULL_HOUSE_TYPE    = 6;
 	private static readonly uint WON_HANDS_TYPE       = 1;
 	
@@ -59,20 +59,20 @@ public class RankList : MonoBehaviour
 		this.dfBottomLine_btn = mainPanel_go.transform.FindChild("BottomLineButton").GetComponent<dfButton>();
 		this.dfFullHouse_btn = mainPanel_go.transform.FindChild("FullHouseButton").GetComponent<dfButton>();
 		
-		this.vSetButtonClickForcus();
+		this.vSetButtonClickFocus();
 		
 		this.dfRankPanel.IsVisible = false;
 		IsReady = true;
 	}
 	
-	private void vSetButtonClickForcus()
+	private void vSetButtonClickFocus()
 	{
-		this.dfEarlyFive_btn.MouseDown += vForcusButtonHandler;
-		this.dfFourCorner_btn.MouseDown += vForcusButtonHandler;
-		this.dfTopLine_btn.MouseDown += vForcusButtonHandler;
-		this.dfMiddleLine_btn.MouseDown += vForcusButtonHandler;
-		this.dfBottomLine_btn.MouseDown += vForcusButtonHandler;
-		this.dfFullHouse_btn.MouseDown += vForcusButtonHandler;
+		this.dfEarlyFive_btn.MouseDown += vFocusButtonHandler;
+		this.dfFourCorner_btn.MouseDown += vFocusButtonHandler;
+		this.dfTopLine_btn.MouseDown += vFocusButtonHandler;
+		this.dfMiddleLine_btn.MouseDown += vFocusButtonHandler;
+		this.dfBottomLine_btn.MouseDown += vFocusButtonHandler;
+		this.dfFullHouse_btn.MouseDown += vFocusButtonHandler;
 	}
 
 	private void OnDestroy()
@@ -108,8 +108,8 @@ public class RankList : MonoBehaviour
 			this.dfFourCorner_btn.Click += vRankButtonClickHandler(_RANK_FOUR_CORNER_TYPE, rankVO.ExtractFourCorner, GA.LOBBYACTION_RANK_FOURCORNERS);
 			this.dfTopLine_btn.Click += vRankButtonClickHandler(_RANK_TOP_LINE_TYPE, rankVO.ExtractTopLine, GA.LOBBYACTION_RANK_TOPLINE);
 			this.dfMiddleLine_btn.Click += vRankButtonClickHandler(_RANK_MIDDLE_LINE_TYPE, rankVO.ExtractMiddleLine, GA.LOBBYACTION_RANK_MIDDLELINE);
-			this.dfBottomLine_btn.Click += vRankButtonClickHandler(_RANK_BUTTOM_LINE_TYPE, rankVO.ExtractBottomLine, GA.LOBBYACTION_RANK_BOTTOMLINE);
-			this.dfFullHouse_btn.Click += vRankButtonClickHandler(_RANK_FULL_HOUSE_TYPE, rankVO.ExtractBFullHouse, GA.LOBBYACTION_RANK_FullHouse);
+			this.dfBottomLine_btn.Click += vRankButtonClickHandler(_RANK_BOTTOM_LINE_TYPE, rankVO.ExtractBottomLine, GA.LOBBYACTION_RANK_BOTTOMLINE);
+			this.dfFullHouse_btn.Click += vRankButtonClickHandler(_RANK_FULL_HOUSE_TYPE, rankVO.ExtractFullHouse, GA.LOBBYACTION_RANK_FullHouse);
 			
 			this.vWeeklyRankList(WON_HANDS_TYPE);
 			this.Show();
@@ -156,16 +156,16 @@ public class RankList : MonoBehaviour
 		EnableRankButton(false);
 		float range = 20.0f;
 		float opacity = 0.2f;
-		yield return StartCoroutine(Transitionsffect(range, -opacity));
+		yield return StartCoroutine(TransitionEffect(range, -opacity));
 		yield return StartCoroutine(ClearScrollingData());
 		yield return StartCoroutine(ResetVirtualScrollingData());
 		yield return StartCoroutine(Virtualize(_rankDataList));
 		DialogManager.Instance.SimpleDialogHide();
-		yield return StartCoroutine(Transitionsffect(-range, opacity));
+		yield return StartCoroutine(TransitionEffect(-range, opacity));
 		EnableRankButton(true);
 	}
 	
-	private IEnumerator Transitionsffect(float moveRange, float opacity)
+	private IEnumerator TransitionEffect(float moveRange, float opacity)
 	{
 		int count = 5;
 		while(count > 0)
@@ -195,13 +195,13 @@ public class RankList : MonoBehaviour
 	}
 	
 	
-	private void vForcusButtonHandler(dfControl control, dfMouseEventArgs mouseEvent)
+	private void vFocusButtonHandler(dfControl control, dfMouseEventArgs mouseEvent)
 	{
-		this.vUnforcusButton();
+		this.vUnfocusButton();
 		control.transform.GetComponent<dfButton>().BackgroundSprite = "title_bar_01_3";
 	}
 	
-	private void vUnforcusButton()
+	private void vUnfocusButton()
 	{
 		this.dfEarlyFive_btn.BackgroundSprite = "title_bar_01_2";
 		this.dfFourCorner_btn.BackgroundSprite = "title_bar_01_2";

@@ -328,7 +328,7 @@ public class RankVO
 		}
 	}
 	
-	public List<RankVO> ExtractBFullHouse
+	public List<RankVO> ExtractFullHouse
 	{
 		get
 		{

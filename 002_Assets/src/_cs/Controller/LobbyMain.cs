@@ -24,7 +24,7 @@ public class LobbyMain : MonoBehaviour
     private bool dailyBonusShow = true;
     private  bool rewardADDataGet = false;
     private  bool bigBannerDataGet = false;
-    private object[] bigBananerData = new object[0];
+    private object[] bigBannerData = new object[0];
     private bool uiInit = false;
     [SerializeField]
     private GameObject mScratchCardObject;
@@ -36,8 +36,8 @@ public class LobbyMain : MonoBehaviour
     public object[] HavedGetScratchCard { get { return mScratchData; } }
     private bool mScratchPopShow = true;
     public bool ScratchCardPop { set { mScratchPopShow = value; } }
-    private List<bool> mLobbyDailogDataGetCheck = new List<bool>() { false, false, false, false };
-    private List<bool> mLobbyDailogDataUnOpenCheck = new List<bool>() { true, true, true, true };
+    private List<bool> mLobbyDialogDataGetCheck = new List<bool>() { false, false, false, false };
+    private List<bool> mLobbyDialogDataUnOpenCheck = new List<bool>() { true, true, true, true };
    
     // Use this for initialization
     void Start()
@@ -113,9 +113,9 @@ public class LobbyMain : MonoBehaviour
         string[] split = baseCamp.UserSnapshot.Split('/');
         if (split[split.Length - 2] == "default_pic")
         {
-            string[] pnagSplit = split[split.Length - 1].Split('-', '.');
-            print(pnagSplit[1]);
-            baseCamp.UserDefaultPhoto = DEFAULT_PHOTO_TEXTURE_NAME[Convert.ToInt32(pnagSplit[1]) - 1];
+            string[] pngSplit = split[split.Length - 1].Split('-', '.');
+            print(pngSplit[1]);
+            baseCamp.UserDefaultPhoto = DEFAULT_PHOTO_TEXTURE_NAME[Convert.ToInt32(pngSplit[1]) - 1];
         }
         else
         {
@@ -153,17 +153,17 @@ public class LobbyMain : MonoBehaviour
                 yield break;
             }
             
-            WWW rerquest = new WWW(BaseCamp.Instance.UserSnapshot);
-            yield return rerquest;
-            if (!string.IsNullOrEmpty(rerquest.error))
+            WWW request = new WWW(BaseCamp.Instance.UserSnapshot);
+            yield return request;
+            if (!string.IsNullOrEmpty(request.error))
             {
-                rerquest.Dispose();
+                request.Dispose();
                 yield break;
             }
             PlayerPrefs.SetString("photo_url_" + baseCamp.UserID, baseCamp.UserSnapshot);
-            PlayerPrefs.SetString("photo_texture_" + baseCamp.UserID, Convert.ToBase64String(rerquest.bytes));
-            Texture2D _photoTexture = rerquest.texture;
-            rerquest.Dispose();
+            PlayerPrefs.SetString("photo_texture_" + baseCamp.UserID, Convert.ToBase64String(request.bytes));
+            Texture2D _photoTexture = request.texture;
+            request.Dispose();
             baseCamp.UserPhoto = _photoTexture;
             RefreshInfos();
             
@@ -172,7 +172,7 @@ public class LobbyMain : MonoBehaviour
 
     void OnDestroy()
     {
-        vRemoveSocketEventHanderler();
+        vRemoveSocketEventHandler();
     }
 
     private void vLobbyDestroy()
@@ -184,7 +184,7 @@ public class LobbyMain : MonoBehaviour
 
     #endregion Init Settings
 
-    #region Socket Event Handleler
+    #region Socket Event Handler
 
     private void RegisterSocketEvent()
     {
@@ -205,7 +205,7 @@ public class LobbyMain : MonoBehaviour
         baseCamp.Socket_OnInviteEnter += vOnInviteEnter;
         baseCamp.Socket_OnGetLotteryRank += vOnGetLotteryRank;
         baseCamp.Socket_OnGoLobby += vSocketGoLobby;
-        baseCamp.Socket_OnConditionJoin += vSocketCoditionJoin;
+        baseCamp.Socket_OnConditionJoin += vSocketConditionJoin;
         baseCamp.Socket_OnSJS2 += vOnSJS2;
         baseCamp.Socket_OnInit += vSocketGInit;
         baseCamp.Socket_OnRCOK +=OnRCOK;
@@ -213,7 +213,7 @@ public class LobbyMain : MonoBehaviour
         baseCamp.Socket_OnScratchCardStatus += OpenScratch;
 
     }
-    private void vRemoveSocketEventHanderler()
+    private void vRemoveSocketEventHandler()
     {
         //移除socket登入相關事件
         baseCamp.Socket_OnCheckLoginBonus -= vOnCheckLoginBonus;
@@ -233,7 +233,7 @@ public class LobbyMain : MonoBehaviour
         baseCamp.Socket_OnInviteEnter -= vOnInviteEnter;
         baseCamp.Socket_OnGetLotteryRank -= vOnGetLotteryRank;
         baseCamp.Socket_OnGoLobby -= vSocketGoLobby;
-        baseCamp.Socket_OnConditionJoin -= vSocketCoditionJoin;
+        baseCamp.Socket_OnConditionJoin -= vSocketConditionJoin;
         baseCamp.Socket_OnSJS2 -= vOnSJS2;
         baseCamp.Socket_OnInit -= vSocketGInit;
         baseCamp.Socket_OnRCOK -= OnRCOK;
@@ -261,7 +261,7 @@ public class LobbyMain : MonoBehaviour
         MiddlePanel.QueueTime = -1;
         this.baseCamp.CancelJoin();
 
-        vRemoveSocketEventHanderler();
+        vRemoveSocketEventHandler();
         GameObject overGameObj = GameObject.Find("GameMain");
         if (overGameObj != null)
         {
@@ -280,16 +280,16 @@ public class LobbyMain : MonoBehaviour
         FunnelManager.Instance.GA_ViewTracking(GA.VIEW_LOBBY_RANKLOADING);
     }
 
-    #endregion Socket Event Handleler
+    #endregion Socket Event Handler
 
-    #region Enable Button Handleler
+    #region Enable Button Handler
 
-    private void vBuilddingButtonHandler()
+    private void vBuildingButtonHandler()
     {
         Debug.Log(".....................大廳初始化");
-        this.TopPanel.BuilddingButtonHandler();
-        this.MiddlePanel.BuilddingButtonHandler();
-        this.BottomPanel.BuilddingButtonHandler();
+        this.TopPanel.BuildingButtonHandler();
+        this.MiddlePanel.BuildingButtonHandler();
+        this.BottomPanel.BuildingButtonHandler();
     }
 
     private void vEnableButtonStatus(int _value)
@@ -321,7 +321,7 @@ public class LobbyMain : MonoBehaviour
         bubbleFactory.IsVisible = _active;
     }
 
-    #endregion Enable Button Handleler
+    #endregion Enable Button Handler
 
     #region Panel Manager
     /// <summary>
@@ -437,7 +437,7 @@ public class LobbyMain : MonoBehaviour
     /// </summary>
     /// <param name="arg1"></param>
     /// <param name="arg2"></param>
-    void vSocketCoditionJoin(int arg1, object[] arg2)
+    void vSocketConditionJoin(int arg1, object[] arg2)
     {
         string takeTime = arg2[0].ToString();
         MiddlePanel.QueueTime = Convert.ToInt32(takeTime);
@@ -576,8 +576,8 @@ public class LobbyMain : MonoBehaviour
     /// <param name="arg2"></param>
     void vOnCheckLoginBonus(int arg1, object[] arg2)
     {
-        mLobbyDailogDataGetCheck[0] = true;
-        mLobbyDailogDataUnOpenCheck[0] = true;    
+        mLobbyDialogDataGetCheck[0] = true;
+        mLobbyDialogDataUnOpenCheck[0] = true;    
         string bonusString = arg2[0] as string;
         if (bonusString == "1")
         {
@@ -586,7 +586,7 @@ public class LobbyMain : MonoBehaviour
         else
         {
             dailyBonusShow = false;
-            mLobbyDailogDataUnOpenCheck[0] = false;
+            mLobbyDialogDataUnOpenCheck[0] = false;
             CheckPopQue("ad");
         }
     }
@@ -605,7 +605,7 @@ public class LobbyMain : MonoBehaviour
 
     private void vCheckAdDone()
     {
-        mLobbyDailogDataUnOpenCheck[1] = false;
+        mLobbyDialogDataUnOpenCheck[1] = false;
         baseCamp.Send("getADBonus");
     }
     /// <summary>
@@ -613,22 +613,22 @@ public class LobbyMain : MonoBehaviour
     /// </summary>
     void vOnCheckBigBanner(int arg1, object[] arg2)
     {
-        bigBananerData = arg2;
+        bigBannerData = arg2;
         bigBannerDataGet = true;
         CheckPopQue("bigBanner");
     }
 
     private void OnLobbyBigbanner()
     {
-        string bannerUrl = bigBananerData[4] != null ? bigBananerData[4].ToString() : string.Empty;
-        string goObj = bigBananerData[3].ToString();
-        string bannerIndex = bigBananerData[2].ToString();
-        string nextTime = bigBananerData[1].ToString();
-        string nextDateTime = bigBananerData[0].ToString();
+        string bannerMsg = bigBannerData[4] != null ? bigBannerData[4].ToString() : string.Empty;
+        string linkURL = bigBannerData[3].ToString();
+        string bannerType = bigBannerData[2].ToString();
+        string bannerURL = bigBannerData[1].ToString();
+        string bannerID = bigBannerData[0].ToString();
         bigBannerPanel = vAddPrefabPanel("BigBanner");
 
-        bigBannerPanel.GetComponent<BigBanner>().LoadBanner(nextDateTime, nextTime, goObj, bannerIndex, bannerUrl);
-        switch (bannerIndex)
+        bigBannerPanel.GetComponent<BigBanner>().LoadBanner(bannerID, bannerURL, linkURL, bannerType, bannerMsg);
+        switch (bannerType)
         {
             case "1":
                 bigBannerPanel.GetComponent<BigBanner>().ExecuteLobby_evt = (control, mouseEvent) => { BottomPanel.OpenGetChipPanel(); };
@@ -665,8 +665,8 @@ public class LobbyMain : MonoBehaviour
         switch (_checkTarget)
         {
             case "ad":
-                mLobbyDailogDataGetCheck[1] = true;
-                mLobbyDailogDataUnOpenCheck[1] = true;
+                mLobbyDialogDataGetCheck[1] = true;
+                mLobbyDialogDataUnOpenCheck[1] = true;
                 if (rewardADDataGet)
                 {
                     if (int.Parse(baseCamp.ADRewardCount) > 0&&!IsJoinGame)
@@ -676,15 +676,15 @@ public class LobbyMain : MonoBehaviour
                     }
                     else
                     {
-                        mLobbyDailogDataUnOpenCheck[1] = false;
-                        if (!mLobbyDailogDataGetCheck[2])
+                        mLobbyDialogDataUnOpenCheck[1] = false;
+                        if (!mLobbyDialogDataGetCheck[2])
                         { CheckPopQue("bigBanner"); }
                     }
                 }
                 break;
             case "bigBanner":
-                mLobbyDailogDataGetCheck[2] = true;
-                mLobbyDailogDataUnOpenCheck[2] = true;
+                mLobbyDialogDataGetCheck[2] = true;
+                mLobbyDialogDataUnOpenCheck[2] = true;
                 if (bigBannerDataGet && !IsJoinGame)
                 {
                     if (mScratchCardObject.GetComponent<dfControl>().IsVisible)
@@ -696,12 +696,12 @@ public class LobbyMain : MonoBehaviour
                 }
                 else
                 {
-                    mLobbyDailogDataUnOpenCheck[2] = false;
+                    mLobbyDialogDataUnOpenCheck[2] = false;
                     CheckPopQue("scratchCard");
                 }
                 break;
             case "scratchCard":
-                mLobbyDailogDataGetCheck[3] = true;
+                mLobbyDialogDataGetCheck[3] = true;
                 if (mScratchData.Length > 0)
                 {
                     ScratchCardManager mScratchCard = mScratchCardObject.GetComponent<ScratchCardManager>();
@@ -720,7 +720,7 @@ public class LobbyMain : MonoBehaviour
                 if (!uiInit)
                 {
                     uiInit = true;
-                    vBuilddingButtonHandler();
+                    vBuildingButtonHandler();
                 }
                 break;
         }
@@ -737,13 +737,13 @@ public class LobbyMain : MonoBehaviour
     public void CloseDailyBonousPanel()
     {
         dailyBonusShow = false;
-        mLobbyDailogDataUnOpenCheck[0] = false;
+        mLobbyDialogDataUnOpenCheck[0] = false;
         CheckPopQue("ad");
     }
 
     public void CloseBigPanelPanel()
     {
-        mLobbyDailogDataUnOpenCheck[2] = false;
+        mLobbyDialogDataUnOpenCheck[2] = false;
         CheckPopQue("scratchCard");
     }
     private void OnRCOK(int arg)
@@ -766,7 +766,7 @@ public class LobbyMain : MonoBehaviour
         {
             DialogManager.Instance.SimpleDialogHide();
             mScratchData = arg2;
-            if (mScratchPopShow && (dailyBonusShow || mLobbyDailogDataUnOpenCheck[0] || mLobbyDailogDataUnOpenCheck[1] || mLobbyDailogDataUnOpenCheck[2]))
+            if (mScratchPopShow && (dailyBonusShow || mLobbyDialogDataUnOpenCheck[0] || mLobbyDialogDataUnOpenCheck[1] || mLobbyDialogDataUnOpenCheck[2]))
             { }
             else
             { CheckPopQue("scratchCard"); }

@@ -67,13 +67,13 @@ public class InAppBanner : MonoBehaviour
 			_new_img = _data[1].ToString ();
 
 			mInAppData.Add (_new_url, _new_img);
-			string isLoad = string.Empty;
+			string cachedUrl = string.Empty;
 
 			for (int j = 0; j < mCacheList.Length; j++)
 			{
 				if (object.Equals(_new_url, mCacheList[j]))
 				{
-					isLoad = _new_url;
+					cachedUrl = _new_url;
 					Texture2D texture = new Texture2D(256, 256, TextureFormat.RGB24, false);
 					texture.LoadImage(Convert.FromBase64String(PlayerPrefs.GetString(_new_url)));
 
@@ -84,7 +84,7 @@ public class InAppBanner : MonoBehaviour
 				}
 			}
 
-			if (isLoad == string.Empty)
+			if (cachedUrl == string.Empty)
 			{
 				mLoadQueue.Enqueue (_new_url);
 			}

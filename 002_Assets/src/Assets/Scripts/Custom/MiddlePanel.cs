@@ -65,7 +65,7 @@ public class MiddlePanel : MonoBehaviour {
 		dfTicket3_btn.RelativePosition = new Vector2 ((interval * 4) + (ticketWidth * 3) + adjustValue, 0);
 	}
 
-	public void BuilddingButtonHandler () {
+	public void BuildingButtonHandler () {
 		dfTicket1_btn.MouseDown += OnButtonMouseDown ();
 		dfTicket2_btn.MouseDown += OnButtonMouseDown ();
 		dfTicket3_btn.MouseDown += OnButtonMouseDown ();
@@ -73,7 +73,7 @@ public class MiddlePanel : MonoBehaviour {
 		dfTicket2_btn.MouseUp += OnTicketMouseUp (2);
 		dfTicket3_btn.MouseUp += OnTicketMouseUp (3);
 		dfInvite_btn.MouseDown += OnButtonMouseDown ();
-		dfInvite_btn.MouseUp += OnIniviteFriendsHandler ();
+		dfInvite_btn.MouseUp += OnInviteFriendsHandler ();
 	}
 
 	public void EnableButtonHandler (bool _active) {
@@ -130,7 +130,7 @@ public class MiddlePanel : MonoBehaviour {
 		return prefabObj;
 	}
 
-	private MouseEventHandler OnIniviteFriendsHandler () {
+	private MouseEventHandler OnInviteFriendsHandler () {
 		return delegate (dfControl _control, dfMouseEventArgs _args) {
 			if (!BaseCamp.Instance.FB_IsLoggedIn) {
 				FB.Init(Facebook_OnInit, null);

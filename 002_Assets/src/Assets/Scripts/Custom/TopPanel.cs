@@ -40,7 +40,7 @@ public class TopPanel : MonoBehaviour {
 	/* ========== *
 	 *  Handlers  *
 	 * ========== */
-	public void BuilddingButtonHandler () {
+	public void BuildingButtonHandler () {
 		dfInviteCode_btn.MouseDown += vOnMouseDownHandler ();
 		dfInviteCode_btn.MouseUp += vOnInviteCodeMouseUpHandler ();
 		dfFanPage_btn.MouseDown += vOnMouseDownHandler ();

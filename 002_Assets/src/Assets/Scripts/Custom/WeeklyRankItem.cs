@@ -68,15 +68,15 @@ public class WeeklyRankItem : MonoBehaviour, IDFVirtualScrollingTile {
 	private IEnumerator PlayerGraphSetting (int picIndex) {
 		loadingSprite.IsVisible = true;
 
-		WWW _rerquest = new WWW (rankVO.PlayerPhoto);
-		yield return _rerquest;
+		WWW _request = new WWW (rankVO.PlayerPhoto);
+		yield return _request;
 
 		loadingSprite.IsVisible = false;
-		if (!string.IsNullOrEmpty (_rerquest.error)) {
+		if (!string.IsNullOrEmpty (_request.error)) {
 			print ("載入失敗");
 		} else {
 			if (picIndex == index) {
-				Texture2D _photoTexture = _rerquest.texture;
+				Texture2D _photoTexture = _request.texture;
 				rankVO.PhotoTexture = _photoTexture;
 				photoSprite.Texture = _photoTexture;
 			}

@@ -42,8 +42,8 @@ internal static class IxvirexMiscAndroid
         {
             AndroidJavaObject info = new AndroidJavaObject("android/app/ActivityManager$MemoryInfo");
             AndroidJavaObject activity = GetActivity();
-            AndroidJavaObject serviceManager = activity.Call<AndroidJavaObject>("getSystemService", "activity");
-            serviceManager.Call("getMemoryInfo", info);
+            AndroidJavaObject activityManager = activity.Call<AndroidJavaObject>("getSystemService", "activity");
+            activityManager.Call("getMemoryInfo", info);
             return info.Get<long>("availMem");                                 
         }
     }

@@ -127,8 +127,8 @@ public class DayilyBonusMain : MonoBehaviour {
 	{
 		vSetBoxMousedown(false);
 
-		string _spriteName = _dfControl.name.Substring( 5 , 1 );
-		if(_spriteName == "2")
+		string _boxNumber = _dfControl.name.Substring( 5 , 1 );
+		if(_boxNumber == "2")
 		{
 			isSelectRight = true;
 			vSwitchMoneyStackPos();

@@ -49,7 +49,7 @@ public class BottomPanel : MonoBehaviour {
 	}
 	
 	#region Button Trigger
-	public void BuilddingButtonHandler() {											// 建構事件
+	public void BuildingButtonHandler() {											// 建構事件
 		this.dfInfos_btn.Click += new MouseEventHandler(this.OnInfosClickHandler);
 		this.dfChips_btn.Click += new MouseEventHandler(this.OnGetChipsClickHandler);
 		this.dfGetChips_btn.Click += new MouseEventHandler(this.OnGetChipsClickHandler);

@@ -9,7 +9,7 @@ public class ShineEffect : MonoBehaviour {
 	public dfSprite dfShineObject;
 	
 	private Vector2[] targetCorner_pos = null;
-	private int sineNum = 0;
+	private int cornerIndex = 0;
 	
 	private Tween<Vector3> tweenRotation;
 	private Tween<Vector2> tweenZoomout;
@@ -30,17 +30,17 @@ public class ShineEffect : MonoBehaviour {
 	
 	//_dfShineObject
 	private void vShineCornerEffect() {
-		sineNum = 1;
+		cornerIndex = 1;
 		
 		float _posX = dfCornerTarget.RelativePosition.x;
 		float _posY = dfCornerTarget.RelativePosition.y;
-		float _weight = _posX + dfCornerTarget.Width;
+		float _width = _posX + dfCornerTarget.Width;
 		float _height = _posY + dfCornerTarget.Height;
 		
 		targetCorner_pos = new Vector2[4] { 
 			new  Vector2(_posX , _posY), 
-			new  Vector2(_weight , _posY),
-			new  Vector2(_weight, _height),
+			new  Vector2(_width , _posY),
+			new  Vector2(_width, _height),
 			new  Vector2(_posX, _height) 
 		};
 		
@@ -75,40 +75,40 @@ public class ShineEffect : MonoBehaviour {
 		
 		this.tweenRotation.Play();
 		
-		StartCoroutine(this.vShineEffect_moveinCorner((Vector2)this.dfShineEffect.RelativePosition, this.targetCorner_pos[this.sineNum], this.sineNum));
+		StartCoroutine(this.vShineEffect_moveinCorner((Vector2)this.dfShineEffect.RelativePosition, this.targetCorner_pos[this.cornerIndex], this.cornerIndex));
 	}
 	
 	//切換角落閃亮
-	private IEnumerator vShineEffect_moveinCorner(Vector2 _since, Vector2 _target, int _index) {
+	private IEnumerator vShineEffect_moveinCorner(Vector2 _current, Vector2 _target, int _index) {
 		float _spd = 2.5F;		//數值大播放越快
 		float _turnCheck = _spd*1.5F;	//大於 _spd*√2: 未到達前總有一軸在移動
 		
-		while (Vector2.Distance(_since, _target) > _turnCheck) {
+		while (Vector2.Distance(_current, _target) > _turnCheck) {
 			yield return null;
 			
-			if (Mathf.Abs(_target.x - _since.x) > _spd) {
-				if (_target.x > _since.x) {
-					_since.x += _spd;
+			if (Mathf.Abs(_target.x - _current.x) > _spd) {
+				if (_target.x > _current.x) {
+					_current.x += _spd;
 				} else {
-					_since.x -= _spd;
+					_current.x -= _spd;
 				}
 			}
 			
-			if (Mathf.Abs(_target.y - _since.y) > _spd) {
-				if (_target.y > _since.y) {
-					_since.y += _spd;
+			if (Mathf.Abs(_target.y - _current.y) > _spd) {
+				if (_target.y > _current.y) {
+					_current.y += _spd;
 				} else {
-					_since.y -= _spd;
+					_current.y -= _spd;
 				}
 			}
 			
-			this.dfShineEffect.RelativePosition = new Vector2(_since.x, _since.y);
+			this.dfShineEffect.RelativePosition = new Vector2(_current.x, _current.y);
 		}
 		
-		this.sineNum = (this.sineNum + 1) % 4;
+		this.cornerIndex = (this.cornerIndex + 1) % 4;
 		
 		//換到角落publies特效
-		if (this.sineNum == 1) {
+		if (this.cornerIndex == 1) {
 			//放大
 			this.tweenZoomout.Play();
 			yield return new WaitForSeconds(0.2F);
@@ -119,10 +119,10 @@ public class ShineEffect : MonoBehaviour {
 			this.dfShineObject.Height = 58;
 			
 			//reset
-			StartCoroutine(this.vShineEffect_moveinCorner((Vector2)this.dfShineEffect.RelativePosition, this.targetCorner_pos[this.sineNum], this.sineNum));
+			StartCoroutine(this.vShineEffect_moveinCorner((Vector2)this.dfShineEffect.RelativePosition, this.targetCorner_pos[this.cornerIndex], this.cornerIndex));
 			this.tweenOpacityShow.Play();
 		} else {
-			StartCoroutine(this.vShineEffect_moveinCorner((Vector2)this.dfShineEffect.RelativePosition, this.targetCorner_pos[this.sineNum], this.sineNum));
+			StartCoroutine(this.vShineEffect_moveinCorner((Vector2)this.dfShineEffect.RelativePosition, this.targetCorner_pos[this.cornerIndex], this.cornerIndex));
 		}
 	}
 }

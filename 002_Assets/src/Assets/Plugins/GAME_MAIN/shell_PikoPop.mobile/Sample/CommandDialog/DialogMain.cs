@@ -111,7 +111,7 @@ public class DialogMain : MonoBehaviour
 		set
 		{
 			dfButton _Button = transform.FindChild("MainPanel/CloseButton").GetComponent<dfButton>();
-			_Button.Click += (controll, mouseHandler) => {
+			_Button.Click += (control, mouseEvent) => {
 				value();
 			};
 			_Button.Click += new MouseEventHandler(vOffButtonClickHandler);
