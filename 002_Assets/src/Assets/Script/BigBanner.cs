@@ -141,14 +141,11 @@ public class BigBanner : MonoBehaviour
 		{
 			//若有cache，請解出來 deserialize cache
 			string	jsonStr = PlayerPrefs.GetString("BigBannerManager");
-			string[][] data = JsonReader.Deserialize( jsonStr ) as string[][];
-			deJsonData = data;
+			deJsonData = JsonReader.Deserialize( jsonStr ) as string[][];
 
 			for (int i=0; i< deJsonData.Length; i++)
 			{
-				string tempID = deJsonData[i][0];
-
-				if(string.Equals(tempID, BannerID))
+				if(string.Equals(deJsonData[i][0], BannerID))
 				{
 					// save the picture
 					pictureData = deJsonData[i][1];
@@ -192,8 +189,7 @@ public class BigBanner : MonoBehaviour
 				deJsonData[0][1] =  System.Convert.ToBase64String (mLoadBannerWWW.bytes);
 			}
 			
-			string tempStr = JsonWriter.Serialize(deJsonData);
-			PlayerPrefs.SetString("BigBannerManager", tempStr );
+			PlayerPrefs.SetString("BigBannerManager", JsonWriter.Serialize(deJsonData) );
 		}
 		
 		yield return new WaitForEndOfFrame();

@@ -46,7 +46,7 @@ public class RankList : MonoBehaviour
 	{
 		this.rankPanel_go = base.gameObject;
 		this.mainPanel_go = this.transform.FindChild("MainPanel").gameObject;
-		this.rankPage_go = this.mainPanel_go.transform.FindChild("LightBoxBG/ScrollPanel").gameObject as GameObject;
+		this.rankPage_go = this.mainPanel_go.transform.FindChild("LightBoxBG/ScrollPanel").gameObject;
 		this.dfRankPanel = rankPanel_go.GetComponent<dfControl>();
 		
 		this.dfBack_btn = mainPanel_go.transform.FindChild("BackButton").GetComponent<dfButton>();
@@ -140,7 +140,7 @@ public class RankList : MonoBehaviour
 	
 	private MouseEventHandler vRankButtonClickHandler(uint _rankType, List<RankVO> _rankDataList, string _gaFunnel)
 	{
-		uint wonType = (_rankType == ((uint)0)) ? WON_CHIPS_TYPE : WON_HANDS_TYPE;
+		uint wonType = (_rankType == 0) ? WON_CHIPS_TYPE : WON_HANDS_TYPE;
 		return (control, mouseEvent) =>
 		{
 			this.vWonTitle(wonType);

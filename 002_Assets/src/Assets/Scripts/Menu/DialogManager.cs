@@ -255,8 +255,7 @@ public class DialogManager : MonoBehaviour
 
     public void DialogHide()
     {
-        int _lastDiaN = dialogPanels.Count - 1;
-        dialogPanels.RemoveAt(_lastDiaN);
+        dialogPanels.RemoveAt(dialogPanels.Count - 1);
 
         EnableButtonEventHandler(true);
     }

@@ -100,8 +100,7 @@ public class PlayerInfoManager : MonoBehaviour
                 data.TicketNum = _arr[5].ToString();
                 PlayerPrefs.SetInt("lastPlayTicketNum", int.Parse(_arr[5].ToString()));
                 data.ClaimState = _arr[6] as string[];
-                string[] getPhotoURL = new string[2] { i.ToString(), _arr[2].ToString() };
-                PlayerPhotoList.Add(getPhotoURL);
+                PlayerPhotoList.Add(new string[2] { i.ToString(), _arr[2].ToString() });
             }
             else
             {
@@ -133,8 +132,7 @@ public class PlayerInfoManager : MonoBehaviour
                 data.Money = _arr[4].ToString();
                 data.TicketNum = _arr[5].ToString();
                 data.ClaimState = _arr[6] as string[];
-                string[] getPhotoURL = new string[2] { i.ToString(), _arr[2].ToString() };
-                PlayerPhotoList.Add(getPhotoURL);
+                PlayerPhotoList.Add(new string[2] { i.ToString(), _arr[2].ToString() });
             }
         }
         mPlayerPhotoDownloadIndex = 0;
@@ -291,24 +289,23 @@ public class PlayerInfoManager : MonoBehaviour
         NowPlayer.GetComponent<PlayerData>().ArrowSpriteShow(true);
         vClaimStateListen(_claim);
     }
-    private void vClaimStateListen(string[] _target)
+    private void vClaimStateListen(string[] _claim)
     {
-        string[] _claim = _target;
         for (int i = 0; i < ClaimStateGroup.Count; i++)
         {
             if (_claim[i] == "1")
             {
                 ClaimStateGroup[i].GetComponent<dfControl>().Opacity = 1f;
                 ClaimStateGroup[i].BackgroundSprite = ClaimState[ClaimStateGroup[i].name];
-                ClaimStateGroup[i].BackgroundColor = new Color32((byte)255, (byte)255, (byte)255, (byte)255);
-                ClaimStateGroup[i].Color = new Color32((byte)254, (byte)254, (byte)0, (byte)127);
+                ClaimStateGroup[i].BackgroundColor = new Color32(255, 255, 255, 255);
+                ClaimStateGroup[i].Color = new Color32(254, 254, 0, 127);
             }
             else
             {                
                 ClaimStateGroup[i].GetComponent<dfControl>().Opacity = 0.5f;                
                 ClaimStateGroup[i].BackgroundSprite = ClaimState["none"];
-                ClaimStateGroup[i].BackgroundColor = new Color32((byte)127, (byte)127, (byte)127, (byte)255);
-                ClaimStateGroup[i].Color = new Color32((byte)151, (byte)151, (byte)151, (byte)127);
+                ClaimStateGroup[i].BackgroundColor = new Color32(127, 127, 127, 255);
+                ClaimStateGroup[i].Color = new Color32(151, 151, 151, 127);
             }
         }
     }

@@ -345,9 +345,7 @@ public class DayilyBonusMain : MonoBehaviour {
 	string vTransNumber(int _value)
 	{
 		string[] _parameter = _value.ToString("N", System.Globalization.CultureInfo.InvariantCulture).Split(".".ToCharArray());
-		string _result = _parameter[0];
-
-		return _result;
+		return _parameter[0];
 	}
 
 	//ClosePanel

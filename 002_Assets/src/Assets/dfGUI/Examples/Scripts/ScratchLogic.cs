@@ -206,8 +206,7 @@ public class ScratchLogic : MonoBehaviour
 				var matchingValues = from num in _arr
 						where num == _target
 						select num;
-				int checkNum = matchingValues.Count ();
-				return checkNum;
+				return matchingValues.Count ();
 		}
 
 
@@ -276,9 +275,9 @@ public class ScratchLogic : MonoBehaviour
 				mTex2d.Apply ();
 
 				//Assigning the previously rendered texture to the shader
-				((Renderer)mScratchSprite).material.SetTexture ("_MaskTex", mNewRT);
+				mScratchSprite.material.SetTexture ("_MaskTex", mNewRT);
 				
-				mScratchSprite.sprite = Sprite.Create (mTex2d, new Rect (0f, 0f, ((Texture)mTex2d).width, ((Texture)mTex2d).height), new Vector2 (0f, 0f));
+				mScratchSprite.sprite = Sprite.Create (mTex2d, new Rect (0f, 0f, mTex2d.width, mTex2d.height), new Vector2 (0f, 0f));
 				
 				mIndexWidth = Mathf.FloorToInt (mRewardIndexList [0].GetComponent<dfControl> ().Size.x);
 				mIndexHeight = Mathf.FloorToInt (mRewardIndexList [0].GetComponent<dfControl> ().Size.y);
@@ -343,14 +342,14 @@ public class ScratchLogic : MonoBehaviour
 				if ((int)BaseCamp.Instance.GetAvailableMemorySize < 10) {
 						mNoMemory = true;
 						mPanPoints.Clear ();
-						((Renderer)mScratchSprite).material.SetTexture ("_MaskTex", null);
-						((Component)mScratchHandSprite).GetComponent<SpriteRenderer> ().sprite = null;
+						mScratchSprite.material.SetTexture ("_MaskTex", null);
+						mScratchHandSprite.GetComponent<SpriteRenderer> ().sprite = null;
 						mNowScratching = false;
 						mMaskCamera.GetComponent<MaskCamera> ().NowInput = false;
 						checkGrayRate ();
 						return;
 				} else {
-						((Component)mScratchHandSprite).GetComponent<SpriteRenderer> ().sprite = mHandSprite;
+						mScratchHandSprite.GetComponent<SpriteRenderer> ().sprite = mHandSprite;
 						mNowScratching = true;
 						mMaskCamera.GetComponent<MaskCamera> ().NowInput = true;
 
@@ -374,8 +373,8 @@ public class ScratchLogic : MonoBehaviour
 
 				mNowPoint = mRootPanel.GUIManager.ScreenToGui (gesture.CurrentPosition);
 
-				float mHandSpriteW = ((Component)mScratchHandSprite).GetComponent<SpriteRenderer> ().sprite.textureRect.width - 50f;
-				float mHandSpriteH = ((Component)mScratchHandSprite).GetComponent<SpriteRenderer> ().sprite.textureRect.height / 2f - 25f;
+				float mHandSpriteW = mScratchHandSprite.GetComponent<SpriteRenderer> ().sprite.textureRect.width - 50f;
+				float mHandSpriteH = mScratchHandSprite.GetComponent<SpriteRenderer> ().sprite.textureRect.height / 2f - 25f;
 
 				mScratchHandSprite.RelativePosition = new Vector2 (mNowPoint.x - mLotteryPanel.RelativePosition.x + mHandSpriteW, mNowPoint.y - mLotteryPanel.RelativePosition.y - mHandSpriteH);
 
@@ -427,7 +426,7 @@ public class ScratchLogic : MonoBehaviour
 		private void OnPanGestureEnd (dfPanGesture gesture)
 		{
 				mPanPoints.Clear ();
-				((Component)mScratchHandSprite).GetComponent<SpriteRenderer> ().sprite = null;
+				mScratchHandSprite.GetComponent<SpriteRenderer> ().sprite = null;
 				mNowScratching = false;
 				mMaskCamera.GetComponent<MaskCamera> ().NowInput = false;
 				//Makes rendered the image become the active one
@@ -527,7 +526,7 @@ public class ScratchLogic : MonoBehaviour
 						mMaskCamera.GetComponent<MaskCamera> ().ClearMask ();
 						mAnimationSprite.IsVisible = true;
 
-						((Component)mAnimationSprite).GetComponent<PopAniScript> ().ShowAni ("GetMoney", "$" + mRewardMoney);
+						mAnimationSprite.GetComponent<PopAniScript> ().ShowAni ("GetMoney", "$" + mRewardMoney);
 
 						//停掉所有出手指動畫
 						for (int i = 0; i < mRewardIndexList.Count; i++) {
@@ -583,7 +582,7 @@ public class ScratchLogic : MonoBehaviour
 				mExitBtn.IsVisible = false;
 				mExitBtn.IsInteractive = false;
 				//停掉得獎動畫
-				((Component)mAnimationSprite).GetComponent<PopAniScript> ().StopAni ();
+				mAnimationSprite.GetComponent<PopAniScript> ().StopAni ();
 
 				OnGetMore.Invoke ("scratch");
 		}
@@ -597,7 +596,7 @@ public class ScratchLogic : MonoBehaviour
 				mExitBtn.IsVisible = false;
 				mExitBtn.IsInteractive = false;
 				//停掉得獎動畫
-				((Component)mAnimationSprite).GetComponent<PopAniScript> ().StopAni ();
+				mAnimationSprite.GetComponent<PopAniScript> ().StopAni ();
 				//更新進度條的刮刮卡數量
 				mProgress.RefreshCardNum = mNowCard;
 				//更新現在擁有的刮刮卡數量
