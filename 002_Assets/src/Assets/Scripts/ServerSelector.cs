@@ -67,7 +67,7 @@ public class ServerSelector : MonoBehaviour
         CheckStepIsRight("top");
     }
 
-    private void OnBottomBtnMouseDown(dfControl controlm, dfMouseEventArgs mouseEvent)
+    private void OnBottomBtnMouseDown(dfControl control, dfMouseEventArgs mouseEvent)
     {
         CheckStepIsRight("bottom");
     }
